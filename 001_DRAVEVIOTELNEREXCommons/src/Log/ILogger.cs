@@ -1,0 +1,31 @@
+using System;
+
+namespace DRAVEVIO.TELNEREX.Commons.Log
+{
+    /// <summary>
+    /// The weight of the <see cref="LogLevel"/> with <see cref="LogLevel.Debug"/> being
+    /// the lowest and <see cref="LogLevel.Fatal"/> being the highest.
+    /// </summary>
+    public enum LogLevel
+    {
+        /// <summary>
+        /// The values are spaced 10 apart so levels can be compared numerically, for example
+        /// filtering with level &gt;= LogLevel.Warning.
+        /// </summary>
+        Debug = 0, 
+        Info = 10, 
+        Warning = 20, 
+        Error = 30,
+        Fatal = 40
+    }
+
+    /// <summary>
+    /// Logging sink used by the serializers.
+    /// </summary>
+    public interface ILogger
+    {
+        void Log(LogLevel level, string message);
+
+        void Log(LogLevel level, string message, Exception relatedException);
+    }
+}

@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using DRAVEVIO.TELNEREX.Commons.Configurability;
+using DRAVEVIO.TELNEREX.Commons.Configurability.Capability;
+using DRAVEVIO.TELNEREX.Commons.Configurability.Configuration;
+using DRAVEVIO.TELNEREX.Model.Configurability.Capability;
+using DRAVEVIO.TELNEREX.Model.Configurability.Configuration;
+
+namespace DRAVEVIO.TELNEREX.SerializerLibrary
+{
+    [Export(typeof(ICapabilitySerializer))]
+    public class CustomCapabilitySerializer : ICapabilitySerializer
+    {
+        public IStreamFormat SupportedStreamFormat
+        {
+            get
+            {
+                // Shares the xml extension with any other exported serializer of that extension;
+                // selection between them happens outside this class.
+                return new FileStreamFormat { FileExtension = "xml", FileFormatName = "TELNEREX capability file" };
+            }
+        }
+
+        public DRAVEVIO.TELNEREX.Commons.Log.ILogger Logger { get; set; }
+
+        public IEnumerable<IStreamFormat> SupportStreamFormats { get { return new IStreamFormat[] { }; } }
+
+        public void Serialize(CapabilityDescription capabilityDescription, Stream capabilityStream, IEnumerable<Stream> supportStreams)
+        {
+            if (capabilityDescription == null)
+            {
+                throw new ArgumentNullException("capabilityDescription");
+            }
+
+            if (capabilityStream == null)
+            {
+                throw new ArgumentNullException("capabilityStream");
+            }
+
+            XDocument doc = new XDocument();
+            XElement capabilityDescriptionElement = new XElement("CapabilityDescription");
+            doc.Add(capabilityDescriptionElement);
+
+            // Add parameter groups
+            foreach (ParameterGroup parameterGroup in capabilityDescription.Parameters.SubGroupings)
+            {
+                AddParameterGroupElement(capabilityDescriptionElement, parameterGroup);
+            }
+
+            doc.Save(capabilityStream);
+        }
+
+        private void AddParameterGroupElement(XElement parentElement, ParameterGroup parameterGroup)
+        {
+            // create group node
+            XElement groupElement = new XElement("ParameterGroup", new XAttribute("name", parameterGroup.Name));
+            parentElement.Add(groupElement);
+
+            // Create sub-groups
+            foreach (ParameterGroup subGroup in parameterGroup.SubGroupings)
+            {
+                AddParameterGroupElement(groupElement, subGroup);
+            }
+
+            // Create parameter nodes
+            AddParameterElements(groupElement, parameterGroup.ParameterDescriptions);
+        }
+
+        private void AddParameterElements(XElement parentElement, IList<ParameterDescription> parameterDescriptions)
+        {
+            foreach (ParameterDescription parameter in parameterDescriptions)
+            {
+                XElement parameterElement = new XElement("Parameter",
+                    new XElement("Identifier", parameter.Identifier),
+                    new XElement("Code", parameter.Code),
+                    new XElement("Name", parameter.Name),
+                    new XElement("FullName", parameter.FullName),
+                    new XElement("Description", parameter.Description));
+
+                parentElement.Add(parameterElement);
+            }
+        }
+
+        public CapabilityDescription DeSerialize(Stream capabilityStream, IEnumerable<Stream> supportStreams)
+        {
+            if (capabilityStream == null)
+            {
+                throw new ArgumentNullException("capabilityStream");
+            }
+
+            XDocument readDoc = XDocument.Load(capabilityStream);
+
+            CapabilityDescription device = new CapabilityDescription();
+
+            device.Parameters.ParameterDescriptions = ReadAndParseParameters(readDoc.Root);
+            // Groups are read one level deep only: nested ParameterGroup elements inside a group,
+            // which Serialize writes, are not read back.
+            device.Parameters.SubGroupings = ReadParameterGroups(readDoc);
+
+            return device;
+        }
+
+        private List<ParameterGroup> ReadParameterGroups(XDocument doc)
+        {
+            var groupElements = doc.Root.Elements("ParameterGroup");
+            return groupElements.Select(groupElement => new ParameterGroup()
+            {
+                Name = groupElement.Attribute("name").Value,
+                ParameterDescriptions = ReadAndParseParameters(groupElement)
+            }).ToList();
+        }
+
+        private List<ParameterDescription> ReadAndParseParameters(XElement groupElement)
+        {
+            var parameterNodes = groupElement.Elements("Parameter");
+            return parameterNodes.Select(ParseParameter).ToList();
+        }
+
+        private ParameterDescription ParseParameter(XElement parameterElement)
+        {
+            string identifier = ReadChildElementData(parameterElement, "Identifier");
+            string code = ReadChildElementData(parameterElement, "Code");
+            string name = ReadChildElementData(parameterElement, "Name");
+            string fullName = ReadChildElementData(parameterElement, "FullName");
+            string description = ReadChildElementData(parameterElement, "Description");
+
+            return new ParameterDescription()
+            {
+                Identifier = identifier,
+                Name = name,
+                FullName = string.IsNullOrEmpty(fullName) ? name : fullName,
+                Description = description,
+                Code = string.IsNullOrEmpty(code) ? identifier : code
+            };
+        }
+
+        private static string ReadChildElementData(XElement parent, string elementName)
+        {
+            XElement childElement = parent.Element(elementName);
+            // A missing child element reads as an empty string rather than null, which the
+            // fallbacks above rely on.
+            return childElement != null ? childElement.Value : string.Empty;
+        }
+    }
+}
