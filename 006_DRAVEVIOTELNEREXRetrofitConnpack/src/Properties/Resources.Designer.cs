@@ -193,7 +193,7 @@ namespace DRAVEVIO.TELNEREX.RetrofitConnpack.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Parent {0} does not support PCM Object Type {2}.
+        ///   Looks up a localized string similar to Parent does not support PCM Object Type {0}.
         /// </summary>
         public static string message_UnsupportedPCMObjectType {
             get {
