@@ -1,4 +1,3 @@
-using DRAVEVIO.TELNEREX.Progress;
 using DRAVEVIO.TELNEREX.Util;
 using System;
 using System.Collections.Generic;

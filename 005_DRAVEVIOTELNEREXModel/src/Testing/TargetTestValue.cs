@@ -28,7 +28,7 @@ namespace DRAVEVIO.TELNEREX.Model.Testing
         public TargetTestValue(TestObject parentTest, IConnector connector)
         {
             Debug.Assert(parentTest         != null);
-            Debug.Assert(parentTest.Mapping != null);
+            Debug.Assert(parentTest.MappingObject != null);
             Debug.Assert(connector          != null);
 
             Parent        = parentTest;

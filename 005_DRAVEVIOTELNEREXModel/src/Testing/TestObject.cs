@@ -167,7 +167,7 @@ namespace DRAVEVIO.TELNEREX.Model.Testing
             }
 
             // An object with no target connectors passes, since All is true on an empty list.
-            TestStatus = TargetValues.All(x => x.IsMatch) ? TestStatus.Pass : TestStatus.Failed;
+            TestStatus = TargetValues.All(x => x.IsMatch) ? TestStatus.Success : TestStatus.Fail;
         }
 
         private EvaluationContext CreateEvaluationContext(IMapping mapping)

@@ -276,8 +276,8 @@ namespace DRAVEVIO.TELNEREX.Model.Mapping.Impl
 
         public IMappingObject FindMappingObject(Func<IMappingObject, bool> filter)
         {
-            // Throws if more than one nested object matches; returns null if none match.
-            return FindMappingObjects(filter, this).SingleOrDefault();
+            // Returns the first match in search order, or null if none match.
+            return FindMappingObjects(filter, this).FirstOrDefault();
         }
 
         public IEnumerable<IMappingObject> FindMappingObjects(Func<IMappingObject, bool> filter)

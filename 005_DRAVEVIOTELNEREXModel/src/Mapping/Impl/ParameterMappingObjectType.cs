@@ -24,7 +24,7 @@ namespace DRAVEVIO.TELNEREX.Model.Mapping.Impl
     /// the values of this mapping object to the device configuration.
     /// </summary>
     [SuppressMessage("Microsoft.Naming", "CA1710:IdentifiersShouldHaveCorrectSuffix", Justification = "Parent naming convention follows student part naming convention.")]
-    public abstract class ParameterMappingObjectType : IParameterizedMappingObjectType, IWpfMappingObjectCustomContentProvider
+    public abstract class ParameterMappingObjectType : IParameterizedMappingObjectType, IEvaluableMappingObjectType, IWpfMappingObjectCustomContentProvider
     {
         private ParameterDescription _parameterDescription;
 
