@@ -1,0 +1,123 @@
+using System.Collections.Generic;
+using System.Linq;
+using Cydevik.IceGraph.Default.DataModel.Impl;
+using DRAVEVIO.TELNEREX.Model.Configurability;
+using DRAVEVIO.TELNEREX.Model.Configurability.Capability;
+using DRAVEVIO.TELNEREX.Model.Configurability.Configuration;
+using DRAVEVIO.TELNEREX.Model.Mapping;
+using DRAVEVIO.TELNEREX.Model.Mapping.Impl;
+using Xunit;
+using MappingImpl = DRAVEVIO.TELNEREX.Model.Mapping.Impl.Mapping;
+
+namespace DRAVEVIO.TELNEREX.Tests.Model
+{
+    public class MappingTests
+    {
+        /// <summary>
+        /// Mono has no PresentationCore, and cannot load a class whose interfaces name its types
+        /// (IGraphObject, IMappingObjectType): these tests run once a stand-in is in the test output.
+        /// </summary>
+        private const string NeedsPresentationCore = "Mono cannot load mapping classes without PresentationCore";
+
+        private readonly MappingImpl _mapping = new MappingImpl(null);
+        private readonly IMappingObject _input;
+        private readonly IMappingObject _output;
+
+        public MappingTests()
+        {
+            _input = new InputParameter(new ParameterDescription { Identifier = "VOL", FullName = "Old - Voltage" }).CreateMappingObject(_mapping);
+            _output = new OutputParameter(new ParameterDescription { Identifier = "U", FullName = "New - Voltage", ValueValidator = new NumericalParameterValueValidator(0, 10, 0.5m) }).CreateMappingObject(_mapping);
+            _mapping.MappingObjects.Add(_input);
+            _mapping.MappingObjects.Add(_output);
+            new SimpleConnection(_input.Outputs.Single(), _output.Inputs.Single());
+        }
+
+        [Fact(Skip = NeedsPresentationCore)]
+        public void ConnectedParametersCarryValuesAndMarkTheMappingDirty()
+        {
+            var changes = 0;
+            _mapping.IsDirty = false;
+            _mapping.Changed += (s, e) => changes++;
+
+            _input.UiName = "renamed";
+            _input.Outputs.Single().Value = "5";
+
+            Assert.Same(_input, _input.Outputs.Single().Parent);
+            Assert.Same(_mapping, _input.Parent);
+            Assert.Equal("5", _output.Inputs.Single().Value);
+            Assert.True(_mapping.IsDirty);
+            Assert.True(_input.IsDirty);
+            Assert.Equal(1, changes);
+        }
+
+        [Fact(Skip = NeedsPresentationCore)]
+        public void CopyGivesNewIdsAndRebuildsConnectionsInsideTheCopiedSet()
+        {
+            var target = new MappingImpl(null);
+            var copies = _mapping.Copy(new[] { _input, _output }, null, target).ToList();
+            var inputCopy = copies.Single(c => c.MappingObjectType is InputParameter);
+            var outputCopy = copies.Single(c => c.MappingObjectType is OutputParameter);
+
+            Assert.DoesNotContain(copies, c => c.Id == _input.Id || c.Id == _output.Id);
+            Assert.NotSame(_input.MappingObjectType, inputCopy.MappingObjectType);
+            Assert.Equal("Old - Voltage", inputCopy.UiName);
+            Assert.Same(target, inputCopy.Parent);
+            Assert.Same(inputCopy.Outputs.Single(), outputCopy.Inputs.Single().InputConnections.Single().Source);
+            Assert.Single(_input.Outputs.Single().OutputConnections);
+
+            var alone = _mapping.Copy(new[] { _output }, null, target).Single();
+            Assert.Empty(alone.Inputs.Single().InputConnections);
+        }
+
+        [Fact(Skip = NeedsPresentationCore)]
+        public void CloneKeepsObjectAndConnectorIds()
+        {
+            var clone = (MappingImpl)_mapping.Clone(null, null);
+            var inputClone = clone.MappingObjects.Single(c => c.MappingObjectType is InputParameter);
+            var outputClone = clone.MappingObjects.Single(c => c.MappingObjectType is OutputParameter);
+
+            Assert.Equal(_mapping.Id, clone.Id);
+            Assert.Equal(_input.Id, inputClone.Id);
+            Assert.Equal(_output.Inputs.Single().Id, outputClone.Inputs.Single().Id);
+            Assert.Same(clone, inputClone.Parent);
+            Assert.Same(inputClone.Outputs.Single(), outputClone.Inputs.Single().InputConnections.Single().Source);
+        }
+
+        [Fact(Skip = NeedsPresentationCore)]
+        public void FindMappingObjectReturnsTheFirstOfSeveralMatches()
+        {
+            Assert.Same(_input, _mapping.FindMappingObject(m => m.MappingObjectType is ParameterMappingObjectType));
+            Assert.Same(_input, new EvaluationContext(false, null, _mapping).FindMappingObject(m => m.MappingObjectType is ParameterMappingObjectType));
+        }
+
+        [Fact(Skip = NeedsPresentationCore)]
+        public void ParametersEvaluateFromTheSourceConfigurationToCoercedOutputs()
+        {
+            var context = new EvaluationContext(true, null, _mapping)
+            {
+                SourceDeviceConfiguration = new DeviceConfiguration { ParameterConfiguration = new DefaultParameterConfiguration { Parameters = new List<ConfigurationParameter>() } }
+            };
+            var input = (InputParameter)_input.MappingObjectType;
+            var output = (IEvaluableMappingObjectType)_output.MappingObjectType;
+
+            Assert.Throws<EvaluationException>(() => input.Evaluate(_input, context));
+
+            input.SetTestValue(_input, "1", context);
+            input.SetTestValue(_input, "2.3", context);
+            input.Evaluate(_input, context);
+            output.Evaluate(_output, context);
+
+            Assert.Equal("2.3", context.SourceDeviceConfiguration.ParameterConfiguration.Parameters.Single().Value);
+            Assert.Equal("2.5", context.OutputParameters[_output].Value);
+            Assert.Equal("U", context.OutputParameters[_output].ParameterDescription.Identifier);
+            Assert.Contains("2.3", context.Warnings.Single().Message);
+
+            context.ClearFor(_output);
+            input.Devaluate(_input, context);
+
+            Assert.Empty(context.OutputParameters);
+            Assert.Empty(context.Warnings);
+            Assert.Null(_output.Inputs.Single().Value);
+        }
+    }
+}
