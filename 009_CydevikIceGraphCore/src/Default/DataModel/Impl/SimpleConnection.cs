@@ -15,16 +15,26 @@ namespace Cydevik.IceGraph.Default.DataModel.Impl
         private IConnector _destination;
 
         /// <summary>
-        /// Creates the connection and attaches it to the source and then the destination.
+        /// Creates the connection and attaches it to the source and then the destination; when an
+        /// end refuses it, the connection is left attached nowhere.
         /// </summary>
         /// <param name="source">The connector the value comes from.</param>
         /// <param name="destination">The connector the value goes to.</param>
         public SimpleConnection(IConnector source, IConnector destination)
         {
-            Source = source;
-            Destination = destination;
+            _source = source;
+            _destination = destination;
             source.AttachConnection(this, ConnectionDirection.From);
-            destination.AttachConnection(this, ConnectionDirection.To);
+            try
+            {
+                destination.AttachConnection(this, ConnectionDirection.To);
+            }
+            catch
+            {
+                source.DetachConnection(this);
+                throw;
+            }
+            _source.PropertyChanged += Source_PropertyChanged;
             UpdateDestinationValue();
         }
 
