@@ -13,12 +13,6 @@ namespace DRAVEVIO.TELNEREX.Tests.Model
 {
     public class MappingTests
     {
-        /// <summary>
-        /// Mono has no PresentationCore, and cannot load a class whose interfaces name its types
-        /// (IGraphObject, IMappingObjectType): these tests run once a stand-in is in the test output.
-        /// </summary>
-        private const string NeedsPresentationCore = "Mono cannot load mapping classes without PresentationCore";
-
         private readonly MappingImpl _mapping = new MappingImpl(null);
         private readonly IMappingObject _input;
         private readonly IMappingObject _output;
@@ -32,7 +26,7 @@ namespace DRAVEVIO.TELNEREX.Tests.Model
             new SimpleConnection(_input.Outputs.Single(), _output.Inputs.Single());
         }
 
-        [Fact(Skip = NeedsPresentationCore)]
+        [Fact]
         public void ConnectedParametersCarryValuesAndMarkTheMappingDirty()
         {
             var changes = 0;
@@ -50,7 +44,7 @@ namespace DRAVEVIO.TELNEREX.Tests.Model
             Assert.Equal(1, changes);
         }
 
-        [Fact(Skip = NeedsPresentationCore)]
+        [Fact]
         public void CopyGivesNewIdsAndRebuildsConnectionsInsideTheCopiedSet()
         {
             var target = new MappingImpl(null);
@@ -69,7 +63,7 @@ namespace DRAVEVIO.TELNEREX.Tests.Model
             Assert.Empty(alone.Inputs.Single().InputConnections);
         }
 
-        [Fact(Skip = NeedsPresentationCore)]
+        [Fact]
         public void CloneKeepsObjectAndConnectorIds()
         {
             var clone = (MappingImpl)_mapping.Clone(null, null);
@@ -83,14 +77,14 @@ namespace DRAVEVIO.TELNEREX.Tests.Model
             Assert.Same(inputClone.Outputs.Single(), outputClone.Inputs.Single().InputConnections.Single().Source);
         }
 
-        [Fact(Skip = NeedsPresentationCore)]
+        [Fact]
         public void FindMappingObjectReturnsTheFirstOfSeveralMatches()
         {
             Assert.Same(_input, _mapping.FindMappingObject(m => m.MappingObjectType is ParameterMappingObjectType));
             Assert.Same(_input, new EvaluationContext(false, null, _mapping).FindMappingObject(m => m.MappingObjectType is ParameterMappingObjectType));
         }
 
-        [Fact(Skip = NeedsPresentationCore)]
+        [Fact]
         public void ParametersEvaluateFromTheSourceConfigurationToCoercedOutputs()
         {
             var context = new EvaluationContext(true, null, _mapping)
