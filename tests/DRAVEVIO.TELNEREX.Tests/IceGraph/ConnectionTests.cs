@@ -3,6 +3,7 @@ namespace DRAVEVIO.TELNEREX.Tests.IceGraph
     using System;
     using Cydevik.IceGraph.Core.DataModel;
     using Cydevik.IceGraph.Default.DataModel.Impl;
+    using DRAVEVIO.TELNEREX.Model.Mapping.Impl;
     using Xunit;
 
     public class ConnectionTests
@@ -22,6 +23,21 @@ namespace DRAVEVIO.TELNEREX.Tests.IceGraph
             Assert.Null(input.Value);
             output.Value = "42";
             Assert.Equal("42", input.Value);
+        }
+
+        [Fact]
+        public void AnInputWithSeveralConnectionsJoinsTheirValuesOnceAllHaveOne()
+        {
+            var first = new OutputConnector(ConnectorType.Value, "a") { Value = "1" };
+            var second = new OutputConnector(ConnectorType.Value, "b");
+            var input = new MultipleInputValuesConnector(ConnectorType.Value, "in", null);
+
+            new SimpleConnection(first, input);
+            new SimpleConnection(second, input);
+            Assert.Null(input.Value);
+
+            second.Value = "2";
+            Assert.Equal("1,2", input.Value);
         }
 
         [Fact]
