@@ -1,0 +1,50 @@
+using System;
+using System.Globalization;
+using System.IO;
+using DRAVEVIO.TELNEREX.RetrofitConnpack;
+using Xunit;
+
+namespace DRAVEVIO.TELNEREX.Tests.Connpack
+{
+    public class ApplicationPathProviderTests
+    {
+        [Fact]
+        public void WorkingFoldersLieUnderTheProjectAndResourcesBesideTheConnpack()
+        {
+            var host = new Host();
+            var paths = new ApplicationPathProvider(host.Kernel);
+            var operation = Path.Combine(host.Kernel.PCMDataLocation, "Retrofit");
+            var connpack = Path.GetDirectoryName(typeof(ApplicationPathProvider).Assembly.Location);
+
+            Assert.Equal(Path.Combine(operation, "Temp"), paths.TempDirectory);
+            Assert.Equal(Path.Combine(operation, "Reports"), paths.ReportOutputDirectory);
+            Assert.Equal(Path.Combine(operation, "PackageCache"), paths.MigrationPackageCachePath);
+            Assert.Equal(Path.Combine(connpack, "Plugins"), paths.PluginDirectory);
+            Assert.Equal(Path.Combine(connpack, "Resources", "FormViewerTemplate"), paths.FormViewerTemplateDir);
+            Assert.EndsWith(Path.Combine("Retrofit", "Migration packages"), paths.MigrationPackageRegistryPath);
+        }
+
+        [Fact]
+        public void TheReportTemplateOfTheUserInterfaceLanguageIsChosenWhenItExists()
+        {
+            var paths = new ApplicationPathProvider(new Host().Kernel);
+            var templates = Path.Combine(paths.ResourceDirectory, "ReportTemplates");
+            var localized = Path.Combine(templates, "MigrationReportTemplate.fr-CA.htm");
+            var culture = CultureInfo.CurrentUICulture;
+            try
+            {
+                CultureInfo.CurrentUICulture = new CultureInfo("fr-CA");
+                Assert.Equal(Path.Combine(templates, "MigrationReportTemplate.htm"), paths.ReportTemplatePath);
+                Assert.True(File.Exists(paths.ReportTemplatePath));
+
+                File.WriteAllText(localized, "<html/>");
+                Assert.Equal(localized, paths.ReportTemplatePath);
+            }
+            finally
+            {
+                File.Delete(localized);
+                CultureInfo.CurrentUICulture = culture;
+            }
+        }
+    }
+}
