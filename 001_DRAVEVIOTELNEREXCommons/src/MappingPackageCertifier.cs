@@ -24,7 +24,7 @@ namespace DRAVEVIO.TELNEREX.Commons
 		public void SignPackage(string packagePath, RSAParameters key, string author, string freeText)
 		{
 			if (!ZipFile.IsZipFile(packagePath)) {
-				throw new ArgumentException(Resources.log_pathNotAZipFile);
+				throw new ArgumentException(string.Format(Resources.log_pathNotAZipFile, packagePath));
 			}
 
 			UpdateCertificationInfoFile(packagePath, author, freeText);

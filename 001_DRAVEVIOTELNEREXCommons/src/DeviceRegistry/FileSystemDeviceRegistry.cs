@@ -358,7 +358,7 @@ namespace DRAVEVIO.TELNEREX.Commons.DeviceRegistry
 
             if (!File.Exists(devicePath))
             {
-                throw new ArgumentException(string.Format(Resources.exception_nonExistingDeviceInfoXmlFormat, DEVICE_INFO_FILENAME));
+                throw new ArgumentException(string.Format(Resources.exception_nonExistingDeviceInfoXmlFormat, path));
             }
 
             XDocument deviceXml = XDocument.Load(devicePath);

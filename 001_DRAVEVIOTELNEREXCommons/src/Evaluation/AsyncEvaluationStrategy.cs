@@ -2,7 +2,6 @@ using DRAVEVIO.TELNEREX.Model.Mapping;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DRAVEVIO.TELNEREX.Commons.Extensions;
 using DRAVEVIO.TELNEREX.Model.Mapping.Impl;
 
 namespace DRAVEVIO.TELNEREX.Commons.Evaluation
@@ -120,12 +119,12 @@ namespace DRAVEVIO.TELNEREX.Commons.Evaluation
             }
             catch (EvaluationException e)
             {
-                evaluationContext.Errors.Add(new EvaluationObject(mappingObject, EvaluationMessageType.Error, e.Message));
+                evaluationContext.Errors.Add(new EvaluationObject(mappingObject, EvaluationMessageType.Evaluation, e.Message));
                 finishEvaluationAction();
             }
             catch (ArgumentException e)
             {
-                evaluationContext.Errors.Add(new EvaluationObject(mappingObject, EvaluationMessageType.Error, e.Message));
+                evaluationContext.Errors.Add(new EvaluationObject(mappingObject, EvaluationMessageType.Evaluation, e.Message));
                 finishEvaluationAction();
             }
         }

@@ -6,7 +6,6 @@ using System.IO;
 using DRAVEVIO.TELNEREX.Model;
 using DRAVEVIO.TELNEREX.Model.Mapping;
 using DRAVEVIO.TELNEREX.Model.Mapping.Impl;
-using DRAVEVIO.TELNEREX.Model.Data.Impl;
 using DRAVEVIO.TELNEREX.Util;
 using DRAVEVIO.TELNEREX.Commons.Log;
 using DRAVEVIO.TELNEREX.Commons.Configurability;
@@ -214,7 +213,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Forms
             var formDir = GetFormDirPath(form);
             if (!Directory.Exists(formDir))
             {
-                var message = string.Format(Resources.exception_forUpdateFormat, formDir, form.Name);
+                var message = string.Format(Resources.exception_forUpdateFormat, form.Name, form.Id);
                 Logger.Log(LogLevel.Error, message);
                 throw new InvalidOperationException(message);
             }

@@ -9,7 +9,6 @@ using DRAVEVIO.TELNEREX.Commons.DeviceRegistry;
 using DRAVEVIO.TELNEREX.Commons.Evaluation;
 using DRAVEVIO.TELNEREX.Commons.Log;
 using DRAVEVIO.TELNEREX.Commons.Mapping.TypeResolving;
-using DRAVEVIO.TELNEREX.Commons.ModelConverter;
 using DRAVEVIO.TELNEREX.Commons.Testing;
 using DRAVEVIO.TELNEREX.Model;
 using DRAVEVIO.TELNEREX.Model.Forms;
@@ -223,7 +222,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Mapping
         {          
             if (!Directory.Exists(operationDir))
             {
-                throw new ArgumentException(Properties.Resources.exception_nonExistingOperationFolder);
+                throw new ArgumentException(string.Format(Properties.Resources.exception_nonExistingOperationFolder, operationDir));
             }
 
             _logger.Log(LogLevel.Debug, "Starting to deserialize the mapping package");

@@ -20,6 +20,11 @@ namespace DRAVEVIO.TELNEREX.Commons.Mapping
     {
         public string Serialize(IMapping dataFlow)
         {
+            return SerializeMapping(dataFlow).ToString();
+        }
+
+        private JObject SerializeMapping(IMapping dataFlow)
+        {
             var result = new JObject();
             result.Add("id", dataFlow.Id);
             result.Add("name", dataFlow.UiName);
@@ -28,7 +33,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Mapping
             // sub-mapping appears as a full mapping object inside dataFlowObjects.
             result.Add("dataFlowObjects", new JArray(dataFlow.MappingObjects.Select(Serialize)));
             result.Add("connections", SerializeConnections(dataFlow));
-            return result.ToString();
+            return result;
         }
 
         /// <summary>
@@ -39,7 +44,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Mapping
         {
             if (dataFlowObject is IMapping)
             {
-                return Serialize((IMapping) dataFlowObject);
+                return SerializeMapping((IMapping) dataFlowObject);
             }
 
             var type = (IJavascriptMappingObjectType)dataFlowObject.MappingObjectType;

@@ -122,7 +122,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Testing
             foreach (InputTestValue inputValue in inputValues)
             {
                 XElement inputValueElement = new XElement(ELEM_SOURCE_INPUT,
-                    new XAttribute(ELEM_ATTR_VALUE, inputValue.Value),
+                    inputValue.Value == null ? null : new XAttribute(ELEM_ATTR_VALUE, inputValue.Value),
                     new XAttribute(ELEM_ATTR_CONNECTOR_ID, inputValue.TargetConnector.Id.ToString()));
                 inputValuesElement.Add(inputValueElement);
             }
@@ -137,7 +137,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Testing
             {
                 XElement targetValueElement = new XElement(ELEM_TARGET_VALUE,
                     new XAttribute(ELEM_ATTR_CONNECTOR_ID, targetValue.TargetConnectorId.ToString()),
-                    new XAttribute(ELEM_ATTR_EXPECTED_VALUE, targetValue.ExpectedValue));
+                    targetValue.ExpectedValue == null ? null : new XAttribute(ELEM_ATTR_EXPECTED_VALUE, targetValue.ExpectedValue));
                 targetValuesElement.Add(targetValueElement);
             }
         }
@@ -227,7 +227,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Testing
                 var targetTestValue = parentTest.TargetValues.SingleOrDefault(x => x.TargetConnectorId.ToString() == targetConnectorId);
                 if (targetTestValue != null)
                 {
-                    string expectedValue = targetTestValueElement.Attribute(ELEM_ATTR_EXPECTED_VALUE).Value;
+                    string expectedValue = (string)targetTestValueElement.Attribute(ELEM_ATTR_EXPECTED_VALUE);
                     // set expected value
                     targetTestValue.ExpectedValue = expectedValue;
                 }
@@ -245,7 +245,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Testing
                 var testInputValue= parentTest.InputValues.SingleOrDefault(x => x.TargetConnector.Id.ToString() == sourceConnectorId);
                 if (testInputValue != null)
                 {
-                    string value = inputElement.Attribute(ELEM_ATTR_VALUE).Value;
+                    string value = (string)inputElement.Attribute(ELEM_ATTR_VALUE);
                     // set input value
                     testInputValue.Value = value;
                 }

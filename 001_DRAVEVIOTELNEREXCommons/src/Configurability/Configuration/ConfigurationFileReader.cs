@@ -1,5 +1,3 @@
-using DRAVEVIO.TELNEREX.Commons.Configurability.Device.VirtualConfiguration;
-using DRAVEVIO.TELNEREX.Commons.Configurability.Model.Serialization.Configuration;
 using DRAVEVIO.TELNEREX.Model;
 using DRAVEVIO.TELNEREX.Model.Configurability.Configuration;
 using System;

@@ -129,7 +129,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Reporting.Migration
             _reportTemplate = File.ReadAllText(_reportInfo.TemplatePath);
             // The timestamp goes to the second, so two reports generated within the same second
             // get the same name, and the later write replaces the earlier file.
-            var reportFileName = Path.Combine(_reportInfo.TargetPath, String.Format(Properties.Resources.report_fileNameFormat, DateTime.Now.ToString("ddMMMyyyy_hhmmss", _currentCulture)));
+            var reportFileName = Path.Combine(_reportInfo.TargetPath, String.Format(Properties.Resources.report_fileNameFormat, DateTime.Now.ToString("ddMMMyyyy_HHmmss", _currentCulture)));
 
             var warningsTableBdTagContent = GenerateWarningsTable();
             var parametersTableBdTagContent = GenerateParametersTable();

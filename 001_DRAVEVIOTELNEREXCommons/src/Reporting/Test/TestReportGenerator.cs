@@ -216,11 +216,11 @@ namespace DRAVEVIO.TELNEREX.Commons.Reporting.Test
                     status.Add("Not run");
                     status.SetAttributeValue("class", CLASS_LASTCOL);
                     break;
-                case TestStatus.Failed:
+                case TestStatus.Fail:
                     status.Add("Failed");
                     status.SetAttributeValue("class", "testFail lastCol");
                     break;
-                case TestStatus.Passed:
+                case TestStatus.Success:
                     status.Add("Passed");
                     status.SetAttributeValue("class", "testPass lastCol");
                     break;
