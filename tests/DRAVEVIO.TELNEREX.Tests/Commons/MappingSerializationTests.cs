@@ -1,0 +1,72 @@
+namespace DRAVEVIO.TELNEREX.Tests.Commons
+{
+    using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Linq;
+    using System.Windows;
+    using System.Xml.Linq;
+    using DRAVEVIO.TELNEREX.Commons.Forms;
+    using DRAVEVIO.TELNEREX.Commons.Mapping;
+    using DRAVEVIO.TELNEREX.Commons.Mapping.TypeRegistry;
+    using DRAVEVIO.TELNEREX.Commons.Mapping.TypeResolving;
+    using DRAVEVIO.TELNEREX.Model.Mapping;
+    using DRAVEVIO.TELNEREX.Model.Mapping.Impl;
+    using Xunit;
+
+    public class MappingSerializationTests
+    {
+        [Fact]
+        public void MappingReadsBackWithTheDevicesParametersAndItsConnection()
+        {
+            IMappingObject source, target;
+            var package = Sample.Package(out source, out target);
+            source.Location = new Point(10, 20);
+            var serializer = Sample.XmlSerializer(new StaticMappingObjectTypeRegistry());
+            var root = new XElement("MappingPackage");
+            serializer.Serialize(package.Mapping, root);
+
+            package.BaseUri = new Uri(Sample.TempDirectory());
+            var resolver = new DefaultTypeParameterResolver(package, new DefaultFormRegistryFactory(new TestLogger(), serializer));
+            var mapping = serializer.Deserialize(XElement.Parse(root.ToString()), resolver, null);
+
+            var restoredSource = mapping.MappingObjects.Single(o => o.Id == source.Id);
+            var restoredTarget = mapping.MappingObjects.Single(o => o.Id == target.Id);
+            Assert.Same(Sample.Parameter(package.OldDevice), ((InputParameter)restoredSource.MappingObjectType).ParameterDescription);
+            Assert.Same(Sample.Parameter(package.NewDevice), ((OutputParameter)restoredTarget.MappingObjectType).ParameterDescription);
+            Assert.Equal(new Point(10, 20), restoredSource.Location);
+            Assert.Equal(target.UiName, restoredTarget.UiName);
+            Assert.Same(restoredSource.Outputs.Single(), restoredTarget.Inputs.Single().InputConnections.Single().Source);
+        }
+
+        [Fact]
+        public void PluginTypesLoadFromAFolderAndTheirObjectsRoundTrip()
+        {
+            var folder = Sample.TempDirectory();
+            Directory.CreateDirectory(Path.Combine(folder, "Probe"));
+            File.Copy(typeof(ProbeType).Assembly.Location, Path.Combine(folder, "Probe", "Probe.dll"));
+            var plugins = new PluginMappingObjectTypeRegistry(folder, new TestLogger());
+
+            Assert.Equal("Probe", Assert.Single(plugins.GetMappingObjectTypes()).Name);
+            var registry = new MasterMappingObjectTypeRegistry();
+            registry.AddRegistry(new StaticMappingObjectTypeRegistry());
+            registry.AddRegistry(plugins);
+            var serializer = new XmlMappingObjectSerializer(registry, new TestLogger());
+            var probe = registry.GetMappingObjectType(typeof(ProbeType).FullName).CreateMappingObject(null);
+            probe.UiName = "Probe 1";
+            ((IDictionary<string, string>)probe.State)["unit"] = "kV";
+
+            var element = serializer.SerializeMappingObject(probe);
+            var restored = serializer.DeserializeMappingObject(element, new FormDataFlowTypeParameterResolver(), null);
+
+            Assert.True(serializer.IsMappingObjectElement(element));
+            Assert.Equal(probe.Id, restored.Id);
+            Assert.Equal("Probe 1", restored.UiName);
+            Assert.Equal("kV", ((IDictionary<string, string>)restored.State)["unit"]);
+            Assert.Equal(probe.Inputs.Single().Id, restored.Inputs.Single().Id);
+            Assert.Equal(probe.Outputs.Single().Id, restored.Outputs.Single().Id);
+            element.SetAttributeValue("MappingObjectTypeName", "No.Such.Type");
+            Assert.Throws<InvalidOperationException>(() => serializer.DeserializeMappingObject(element, null, null));
+        }
+    }
+}
