@@ -35,6 +35,8 @@ namespace DRAVEVIO.TELNEREX.Commons.Testing
          *      </TestSuite>
          *      ...
          * </TestSuites>
+         *
+         * A null value or expected value is written by leaving its attribute out.
          */
 
 
