@@ -425,14 +425,11 @@ namespace DRAVEVIO.TELNEREX.Commons.Forms
                 var srcNewName = Path.GetFileName(srcOriginalPath);
                 var newPath = Path.Combine(formDir, srcNewName);
 
-                // When a file of that name is already present, its src is left unchanged; a src
-                // that still holds the original full path keeps pointing outside the form
-                // directory.
                 if (!File.Exists(newPath)) //if image has already been copied, copying can be skipped
                 {
                     File.Copy(srcOriginalPath, newPath);
-                    srcAttribute.Value = srcNewName;
                 }
+                srcAttribute.Value = srcNewName;
             }
         }
 

@@ -28,6 +28,9 @@ namespace DRAVEVIO.TELNEREX.Tests.Commons
             Assert.Contains("src=\"logo.png\"", stored.Html);
             var copiedImage = Path.Combine(stored.BaseUri.LocalPath, "logo.png");
             Assert.True(File.Exists(copiedImage));
+            stored.Html += "<img src=\"" + image + "\">";
+            registry.Update(stored);
+            Assert.DoesNotContain(image, registry.GetAll().Single().Html);
             stored.Name = "Renamed";
             stored.Html = "<p>No image</p>";
             registry.Update(stored);
