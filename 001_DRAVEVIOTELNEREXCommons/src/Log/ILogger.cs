@@ -16,7 +16,8 @@ namespace DRAVEVIO.TELNEREX.Commons.Log
         Info = 10, 
         Warning = 20, 
         Error = 30,
-        Fatal = 40
+        Fatal = 40,
+        None = -10
     }
 
     /// <summary>
