@@ -1,6 +1,7 @@
 using System.ComponentModel.Composition;
 using System.Linq;
 using DRAVEVIO.TELNEREX.JavascriptTypeLibrary.Properties;
+using DRAVEVIO.TELNEREX.Model.Forms.Mapping;
 using DRAVEVIO.TELNEREX.Model.Mapping;
 using DRAVEVIO.TELNEREX.Model.Mapping.Impl;
 using DRAVEVIO.TELNEREX.Util;

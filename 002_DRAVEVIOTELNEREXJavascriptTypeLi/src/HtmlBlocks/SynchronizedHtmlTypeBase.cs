@@ -34,7 +34,7 @@ namespace DRAVEVIO.TELNEREX.JavascriptTypeLibrary.HtmlBlocks
         {
             get
             {
-                return MappingObjectTypeCategory.HtmlDesignerOther;
+                return MappingObjectTypeCategory.JS_HtmlTypes;
             }
         }
 

@@ -1,4 +1,3 @@
-using DRAVEVIO.TELNEREX.MappingObjectTypeLibrary.Logical.Widget;
 using System.Windows;
 using System.Windows.Controls;
 

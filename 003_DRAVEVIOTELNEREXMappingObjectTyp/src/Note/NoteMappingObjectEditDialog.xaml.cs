@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using DRAVEVIO.TELNEREX.MappingTool.Interfaces;
-using DRAVEVIO.TELNEREX.Model.UiEntity;
-
 namespace DRAVEVIO.TELNEREX.MappingObjectTypeLibrary.Note {
     /// <summary>
     /// Interaction logic for NoteMappingObjectEditDialog.xaml

@@ -18,7 +18,7 @@ namespace DRAVEVIO.TELNEREX.JavascriptTypeLibrary.JsxGraph.Equation
     public class JsxEquation : JsxTypeBase, ICustomNodeEditDialogProvider
     {
         /// <summary>
-        /// Matches {name} bindings in an equation; each one becomes a mandatory input connector.
+        /// Matches {name} bindings in an equation; each one becomes an input connector.
         /// </summary>
         private const string _bindingRegex = @"\{\w*\}";
 
@@ -131,7 +131,7 @@ namespace DRAVEVIO.TELNEREX.JavascriptTypeLibrary.JsxGraph.Equation
 
                 if (existingInput == null)
                 {
-                    mappingObject.Inputs.Add(new InputConnector(ConnectorType.Mandatory, bindingName) { Description = Resources.text_axisInputConnectionDescription });
+                    mappingObject.Inputs.Add(new InputConnector(ConnectorType.Value, bindingName) { Description = Resources.text_axisInputConnectionDescription });
                 }
 
                 match = match.NextMatch();
