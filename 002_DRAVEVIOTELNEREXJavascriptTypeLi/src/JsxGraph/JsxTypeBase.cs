@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using DRAVEVIO.TELNEREX.Model.Forms.Mapping;
@@ -9,7 +8,7 @@ namespace DRAVEVIO.TELNEREX.JavascriptTypeLibrary.JsxGraph
 {
     /// <summary>
     /// Shared defaults for the JSXGraph curve-fitting blocks: the icon is loaded from the
-    /// subclass's embedded resource, no extra scripts or stylesheets, no handlers to remove.
+    /// subclass's embedded resource, no handlers to remove.
     /// </summary>
     public abstract class JsxTypeBase : IJavascriptMappingObjectType
     {
@@ -60,22 +59,6 @@ namespace DRAVEVIO.TELNEREX.JavascriptTypeLibrary.JsxGraph
         public virtual Color ColorIdentifier
         {
             get { return Color.FromRgb(0xB4, 0xD2, 0xF0); }
-        }
-
-        /// <summary>
-        /// No extra scripts.
-        /// </summary>
-        public virtual IEnumerable<string> JavascriptImports
-        {
-            get { return new string[0]; }
-        }
-
-        /// <summary>
-        /// No extra stylesheets.
-        /// </summary>
-        public virtual IEnumerable<string> StyleSheets
-        {
-            get { return new string[0]; }
         }
 
         /// <summary>
