@@ -1,10 +1,53 @@
 // Stand-in for WPF's PresentationFramework, used only where the tests run under Mono, which has no
-// WPF. Mono resolves the signatures of a class's interface methods when it loads the class, so a
-// type offering an edit dialog (returning Window) loads only if Window can be named. It declares
-// that type with no members; any real WPF call still fails. Copied next to the tests only.
+// WPF. Mono resolves a class's field types and interface-method signatures when it loads the class,
+// and MEF reflects over every class of a plug-in assembly, so a library holding edit dialogs loads
+// only if the WPF types they name can be resolved. It declares those types with no members; any
+// real WPF call still fails. It is copied next to the tests only and never deployed.
 namespace System.Windows
 {
     public class Window
+    {
+    }
+}
+
+namespace System.Windows.Controls
+{
+    public class Grid
+    {
+    }
+
+    public class StackPanel
+    {
+    }
+
+    public class TextBlock
+    {
+    }
+
+    public class TextBox
+    {
+    }
+
+    public class CheckBox
+    {
+    }
+
+    public class Button
+    {
+    }
+
+    public class WebBrowser
+    {
+    }
+
+    public class TextChangedEventArgs
+    {
+    }
+}
+
+namespace System.Windows.Navigation
+{
+    public class NavigationEventArgs
     {
     }
 }

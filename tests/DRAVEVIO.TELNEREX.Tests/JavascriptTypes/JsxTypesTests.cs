@@ -1,13 +1,17 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Cydevik.IceGraph.Default.DataModel.Impl;
+using DRAVEVIO.TELNEREX.Commons.Mapping.TypeRegistry;
 using DRAVEVIO.TELNEREX.JavascriptTypeLibrary.Connectors.Output;
 using DRAVEVIO.TELNEREX.JavascriptTypeLibrary.JsxGraph.Axis;
 using DRAVEVIO.TELNEREX.JavascriptTypeLibrary.JsxGraph.Equation;
 using DRAVEVIO.TELNEREX.JavascriptTypeLibrary.JsxGraph.Plane;
 using DRAVEVIO.TELNEREX.JavascriptTypeLibrary.JsxGraph.Slider;
+using DRAVEVIO.TELNEREX.Model.Forms.Mapping;
 using DRAVEVIO.TELNEREX.Model.Mapping;
 using DRAVEVIO.TELNEREX.Model.Mapping.Impl;
+using DRAVEVIO.TELNEREX.Tests.Commons;
 using Xunit;
 
 namespace DRAVEVIO.TELNEREX.Tests.JavascriptTypes
@@ -17,6 +21,20 @@ namespace DRAVEVIO.TELNEREX.Tests.JavascriptTypes
         private static Dictionary<string, string> State(IMappingObject mappingObject)
         {
             return (Dictionary<string, string>)mappingObject.State;
+        }
+
+        [Fact]
+        public void LibraryExportsItsBlockTypesToThePluginRegistry()
+        {
+            var folder = Sample.TempDirectory();
+            Directory.CreateDirectory(Path.Combine(folder, "JavascriptTypes"));
+            var library = typeof(JsxPlane).Assembly.Location;
+            File.Copy(library, Path.Combine(folder, "JavascriptTypes", Path.GetFileName(library)));
+
+            var types = new PluginMappingObjectTypeRegistry(folder, new TestLogger()).GetMappingObjectTypes();
+
+            Assert.Equal("CheckBoxObject,JsxAxis,JsxEquation,JsxPlane,JsxSlider,OutputConnector,SelectionFieldObject,TextFieldObject",
+                string.Join(",", types.Cast<IJavascriptMappingObjectType>().Select(t => t.JavascriptType).OrderBy(t => t)));
         }
 
         [Fact]
