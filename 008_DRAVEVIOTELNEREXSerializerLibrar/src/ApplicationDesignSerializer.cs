@@ -336,7 +336,7 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
 				// validator like any other.
 				if (op == ConditionOperator.NotEqual)
 				{
-					this.Logger.Log(LogLevel.Warn, string.Format(Resources.log_nonSupportedConditionOperatorFormat, symbol));
+					this.Logger.Log(LogLevel.Warning, string.Format(Resources.log_nonSupportedConditionOperatorFormat, symbol, ConditionOperator.Equal));
 				}
 				// The condition matches its target parameter by code, the "name" attribute, not by
 				// guid.
@@ -405,7 +405,7 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
 			if (lengthElement == null)
 			{
 				// A string parameter must declare its maximum length. There is no default.
-				throw new ArgumentException(Resources.exception_readParameterTypeLength);
+				throw new ArgumentException(string.Format(Resources.exception_readParameterTypeLength, valuesElement));
 			}
 			// The length is parsed with the invariant culture, so it does not depend on the
 			// machine locale.

@@ -100,13 +100,13 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
             {
                 IEnumerable<ParameterDescription> capabilityParameters = ReadParameters(reader);
 
-                return new CapabilityDescription
+                CapabilityDescription capability = new CapabilityDescription();
+                foreach (ParameterDescription parameter in capabilityParameters)
                 {
-                    Parameters = new ParameterGroup
-                    {
-                        ParameterDescriptions = capabilityParameters.ToList()
-                    },
-                };
+                    capability.Parameters.AddParameterDescription(parameter);
+                }
+
+                return capability;
             }
         }
 

@@ -96,10 +96,13 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
 
             CapabilityDescription device = new CapabilityDescription();
 
-            device.Parameters.ParameterDescriptions = ReadAndParseParameters(readDoc.Root);
+            ReadAndParseParameters(readDoc.Root, device.Parameters);
             // Groups are read one level deep only: nested ParameterGroup elements inside a group,
             // which Serialize writes, are not read back.
-            device.Parameters.SubGroupings = ReadParameterGroups(readDoc);
+            foreach (ParameterGroup parameterGroup in ReadParameterGroups(readDoc))
+            {
+                device.Parameters.AddSubGroup(parameterGroup);
+            }
 
             return device;
         }
@@ -107,17 +110,21 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
         private List<ParameterGroup> ReadParameterGroups(XDocument doc)
         {
             var groupElements = doc.Root.Elements("ParameterGroup");
-            return groupElements.Select(groupElement => new ParameterGroup()
+            return groupElements.Select(groupElement =>
             {
-                Name = groupElement.Attribute("name").Value,
-                ParameterDescriptions = ReadAndParseParameters(groupElement)
+                var parameterGroup = new ParameterGroup(groupElement.Attribute("name").Value);
+                ReadAndParseParameters(groupElement, parameterGroup);
+                return parameterGroup;
             }).ToList();
         }
 
-        private List<ParameterDescription> ReadAndParseParameters(XElement groupElement)
+        private void ReadAndParseParameters(XElement groupElement, ParameterGroup parameterGroup)
         {
             var parameterNodes = groupElement.Elements("Parameter");
-            return parameterNodes.Select(ParseParameter).ToList();
+            foreach (ParameterDescription parameter in parameterNodes.Select(ParseParameter))
+            {
+                parameterGroup.AddParameterDescription(parameter);
+            }
         }
 
         private ParameterDescription ParseParameter(XElement parameterElement)

@@ -102,7 +102,7 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to No new value specified..
+        ///   Looks up a localized string similar to No new value specified: {0}..
         /// </summary>
         public static string exception_noNewValueSpecified {
             get {
