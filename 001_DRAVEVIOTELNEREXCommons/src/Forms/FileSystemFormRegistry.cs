@@ -6,7 +6,6 @@ using System.IO;
 using DRAVEVIO.TELNEREX.Model;
 using DRAVEVIO.TELNEREX.Model.Mapping;
 using DRAVEVIO.TELNEREX.Model.Mapping.Impl;
-using DRAVEVIO.TELNEREX.Model.Data.Impl;
 using DRAVEVIO.TELNEREX.Util;
 using DRAVEVIO.TELNEREX.Commons.Log;
 using DRAVEVIO.TELNEREX.Commons.Configurability;
@@ -214,7 +213,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Forms
             var formDir = GetFormDirPath(form);
             if (!Directory.Exists(formDir))
             {
-                var message = string.Format(Resources.exception_forUpdateFormat, formDir, form.Name);
+                var message = string.Format(Resources.exception_forUpdateFormat, form.Name, form.Id);
                 Logger.Log(LogLevel.Error, message);
                 throw new InvalidOperationException(message);
             }
@@ -426,14 +425,11 @@ namespace DRAVEVIO.TELNEREX.Commons.Forms
                 var srcNewName = Path.GetFileName(srcOriginalPath);
                 var newPath = Path.Combine(formDir, srcNewName);
 
-                // When a file of that name is already present, its src is left unchanged; a src
-                // that still holds the original full path keeps pointing outside the form
-                // directory.
                 if (!File.Exists(newPath)) //if image has already been copied, copying can be skipped
                 {
                     File.Copy(srcOriginalPath, newPath);
-                    srcAttribute.Value = srcNewName;
                 }
+                srcAttribute.Value = srcNewName;
             }
         }
 
