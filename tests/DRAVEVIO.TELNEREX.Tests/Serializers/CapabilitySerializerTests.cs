@@ -3,6 +3,7 @@ using System.Linq;
 using DRAVEVIO.TELNEREX.Commons.Configurability;
 using DRAVEVIO.TELNEREX.Commons.Configurability.Capability;
 using DRAVEVIO.TELNEREX.Model.Configurability.Capability;
+using DRAVEVIO.TELNEREX.Tests.Commons;
 using Xunit;
 
 namespace DRAVEVIO.TELNEREX.Tests.Serializers
@@ -89,7 +90,7 @@ DESC_LABEL=Free text label = name
 
         private static readonly FileStreamFormat AppDesignFormat = new FileStreamFormat { FileExtension = "xml", FileFormatName = "Application Design file" };
 
-        private readonly ListLogger _logger = new ListLogger();
+        private readonly TestLogger _logger = new TestLogger();
         private readonly CapabilityFileReader _reader;
 
         public CapabilitySerializerTests()
@@ -164,7 +165,7 @@ DESC_LABEL=Free text label = name
             Assert.Same(protection, start.Parent.Parent);
 
             // The "!=" case is logged as a warning and still applies.
-            Assert.Equal("Warning: Logical conditional operator not supported: !=. Using default operator: Equal.", _logger.Messages.Single(m => m.StartsWith("Warning")));
+            Assert.Equal("Logical conditional operator not supported: !=. Using default operator: Equal.", _logger.Messages.Single(m => m.StartsWith("Logical")));
             Func<string, string, bool> valid = (op, value) => mode.ValueValidator.Validate(value, new[] { Tuple.Create(operation, (object)op) }) == null;
             Assert.True(valid("On", "5"));
             Assert.False(valid("On", "11"));

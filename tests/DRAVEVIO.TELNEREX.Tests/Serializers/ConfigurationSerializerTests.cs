@@ -6,6 +6,7 @@ using DRAVEVIO.TELNEREX.Commons.Configurability;
 using DRAVEVIO.TELNEREX.Commons.Configurability.Configuration;
 using DRAVEVIO.TELNEREX.Model.Configurability.Capability;
 using DRAVEVIO.TELNEREX.Model.Configurability.Configuration;
+using DRAVEVIO.TELNEREX.Tests.Commons;
 using Xunit;
 
 namespace DRAVEVIO.TELNEREX.Tests.Serializers
@@ -23,7 +24,7 @@ namespace DRAVEVIO.TELNEREX.Tests.Serializers
         private static readonly List<ParameterDescription> DeviceParameters = new[] { "VOL", "FRQ", "MOD", "Module1_VOL", "Module2_VOL" }
             .Select(id => new ParameterDescription { Identifier = id }).ToList();
 
-        private readonly PluginConfigurationSerializerManager _manager = new PluginConfigurationSerializerManager(SerializerPlugins.Folder, new ListLogger());
+        private readonly PluginConfigurationSerializerManager _manager = new PluginConfigurationSerializerManager(SerializerPlugins.Folder, new TestLogger());
 
         private IEnumerable<string> Read(string fileName, string text, RdbValueType valueType = RdbValueType.PresentConfiguration)
         {
