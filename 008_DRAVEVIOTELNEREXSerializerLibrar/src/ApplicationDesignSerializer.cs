@@ -226,10 +226,6 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
 			// caption is translated.
 			string parameterGroupDescriptorID = nodeElement.Attribute("descId").Value;
 
-			//Extract function name from the following element's node
-			XElement nextLine = functionElement.NextNode as XElement;
-			string functionName = nextLine != null ? nextLine.Element(CommonSA + "Node").Attribute("name").Value : string.Empty;
-
 			// The group name is the translated caption. It prefixes every parameter FullName in
 			// the group.
 			string languageDefinedGroupName = stringLookup.Invoke(parameterGroupCaptionID);

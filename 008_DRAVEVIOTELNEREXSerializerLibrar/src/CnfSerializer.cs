@@ -221,7 +221,7 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
                     if (line.Contains (COMMENT_END))
                     {
                         // Get the remaining part after comment close
-                        if (! line.StartsWith(COMMENT_END) && ! line.EndsWith(COMMENT_END))
+                        if (! line.EndsWith(COMMENT_END))
                         {
                             int commentEndPos = line.IndexOf(COMMENT_END);
                             // Skips the two characters of the closing marker.

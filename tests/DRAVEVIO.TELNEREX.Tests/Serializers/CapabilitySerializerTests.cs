@@ -23,8 +23,8 @@ CODE: VOL
 EXPLANATION: ""Volume""
 COMMAND
 /* a block comment
-   spanning two lines */
-CODE: FRQ
+   spanning two lines
+*/ CODE: FRQ
 EXPLANATION: ""Frequency""
 CASE 1
 COMMAND
@@ -80,6 +80,7 @@ DESC_LABEL=Free text label = name
     <commonSA:Parameter guid='G-NAME' name='Label'><commonSA:CaptionID>CAP_LABEL</commonSA:CaptionID><commonSA:DescID>DESC_LABEL</commonSA:DescID>
      <commonSA:Values type='string' dataCategory='setting'><commonSA:Length>16</commonSA:Length></commonSA:Values></commonSA:Parameter>
    </commonSA:Parameters></commonSA:Object>
+   <commonSA:Object type='Note'/>
   </commonSA:SAObjects></Private>
   <Private type='tACT'>
    <tACT:FB guid='FB-2' Name='TRIP' Max='2'><tACT:IN guid='FB-2-I1' Name='BLOCK' Pin='1' Type='BOOLEAN'/><tACT:OUT guid='FB-2-O1' Name='TRIP' Pin='2' Type='BOOLEAN'/></tACT:FB>
