@@ -226,10 +226,6 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
 			// caption is translated.
 			string parameterGroupDescriptorID = nodeElement.Attribute("descId").Value;
 
-			//Extract function name from the following element's node
-			XElement nextLine = functionElement.NextNode as XElement;
-			string functionName = nextLine != null ? nextLine.Element(CommonSA + "Node").Attribute("name").Value : string.Empty;
-
 			// The group name is the translated caption. It prefixes every parameter FullName in
 			// the group.
 			string languageDefinedGroupName = stringLookup.Invoke(parameterGroupCaptionID);
@@ -336,7 +332,7 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
 				// validator like any other.
 				if (op == ConditionOperator.NotEqual)
 				{
-					this.Logger.Log(LogLevel.Warn, string.Format(Resources.log_nonSupportedConditionOperatorFormat, symbol));
+					this.Logger.Log(LogLevel.Warning, string.Format(Resources.log_nonSupportedConditionOperatorFormat, symbol, ConditionOperator.Equal));
 				}
 				// The condition matches its target parameter by code, the "name" attribute, not by
 				// guid.
@@ -405,7 +401,7 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
 			if (lengthElement == null)
 			{
 				// A string parameter must declare its maximum length. There is no default.
-				throw new ArgumentException(Resources.exception_readParameterTypeLength);
+				throw new ArgumentException(string.Format(Resources.exception_readParameterTypeLength, valuesElement));
 			}
 			// The length is parsed with the invariant culture, so it does not depend on the
 			// machine locale.
