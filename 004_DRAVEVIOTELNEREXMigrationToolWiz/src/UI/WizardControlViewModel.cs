@@ -57,6 +57,7 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.UI
                 // disabled as they were until this is raised.
                 OpenPreviousStepCommand.RaiseCanExecuteChanged();
                 OpenNextStepCommand.RaiseCanExecuteChanged();
+                CloseCommand.RaiseCanExecuteChanged();
                 if (_wizardController.CurrentStep != null)
                 {
                     _wizardController.CurrentStep.PropertyChanged += CurrentStep_PropertyChanged;

@@ -180,7 +180,8 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.LoadingPackages
 
             var migrationPackageManager = new FileSystemMappingPackageManager(
                                                                               new DefaultDeviceRegistryFactory(
-                                                                                  deviceCapabilityFileReader:
+                                                                                  imageUri: new Uri(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(GetType().Assembly.Location), "Resources", "DefaultDevice.png")),
+                                                                                  capabilityFileReader:
                                                                                       new CapabilityFileReader(
                                                                                       new PluginCapabilitySerializerManager(applicationPath.PluginDirectory, Logger)),
                                                                                       logger: Logger

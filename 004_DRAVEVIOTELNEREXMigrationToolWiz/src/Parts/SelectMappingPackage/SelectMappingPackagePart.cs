@@ -337,7 +337,7 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.SelectMappingPackage
             // Assigning the list also selects its first entry, through the
             // AvailableMappingPackages setter.
             AvailableMappingPackages = packages.OrderBy(x => x.Mapping.UiName)
-                                               .ThenByDescending(x => x.CurrentPackageVersion)
+                                               .ThenByDescending(x => Version.Parse(x.CurrentPackageVersion))
                                                .ToList();
         }
 
