@@ -85,13 +85,14 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.MappingPackageRegistry
 
         /// <summary>
         /// The cached folder is up to date when it carries the package file's time, which it gets
-        /// after a complete extraction; otherwise it is extracted again from scratch.
+        /// after a complete extraction; otherwise it is extracted again from scratch. The times are
+        /// compared to the second, as file systems keep them with different precision.
         /// </summary>
         private string UpdateCache(string packagePath)
         {
             var packageDir = Path.Combine(_cachePath, Path.GetFileNameWithoutExtension(packagePath));
             var packageTime = File.GetLastWriteTimeUtc(packagePath);
-            if (Directory.Exists(packageDir) && Directory.GetLastWriteTimeUtc(packageDir) == packageTime)
+            if (Directory.Exists(packageDir) && (Directory.GetLastWriteTimeUtc(packageDir) - packageTime).Duration() < TimeSpan.FromSeconds(1))
             {
                 return packageDir;
             }
