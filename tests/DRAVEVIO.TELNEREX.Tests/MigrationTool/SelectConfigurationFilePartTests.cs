@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.IO;
+using System.Linq;
+using DRAVEVIO.TELNEREX.Commons.Configurability;
+using DRAVEVIO.TELNEREX.Commons.Configurability.Configuration;
+using DRAVEVIO.TELNEREX.MigrationTool;
+using DRAVEVIO.TELNEREX.MigrationTool.Properties;
+using DRAVEVIO.TELNEREX.MigrationTool.Wizard;
+using DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.SelectConfigurationFile;
+using DRAVEVIO.TELNEREX.Model;
+using DRAVEVIO.TELNEREX.Model.Configurability.Capability;
+using DRAVEVIO.TELNEREX.Model.Configurability.Configuration;
+using Xunit;
+
+namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
+{
+    public class SelectConfigurationFilePartTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        private readonly WizardContext _context;
+        private readonly SelectConfigurationFilePart _part = new SelectConfigurationFilePart();
+        private readonly TestPart _next;
+        private readonly WizardController _controller;
+
+        /// <summary>
+        /// The plug-in folder holds a copy of this assembly, which exports an RDB serializer.
+        /// </summary>
+        public SelectConfigurationFilePartTests()
+        {
+            Directory.CreateDirectory(Path.Combine(_folder, "Plugins", "Rdb"));
+            File.Copy(GetType().Assembly.Location, Path.Combine(_folder, "Plugins", "Rdb", "Rdb.dll"));
+            var capability = new CapabilityDescription();
+            var group = new ParameterGroup("Settings");
+            capability.Parameters.AddSubGroup(group);
+            group.AddParameterDescription(new ParameterDescription { Identifier = "P1", Code = "P1", Name = "P1", FullName = "Settings - P1" });
+            _context = new WizardContext
+            {
+                ApplicationPath = new PathProvider { PluginDirectory = Path.Combine(_folder, "Plugins") },
+                ConfigurationMapping = new ConfigurationMapping { OldDevice = new Device { CapabilityDescription = capability } },
+                Logger = new TestLogger()
+            };
+            var log = new List<string>();
+            _next = new TestPart("next", log);
+            _controller = new WizardController(_context, new List<IWizardPart> { new TestPart("previous", log), _part, _next });
+            _controller.ShowNextPart();
+            _controller.ShowNextPart();
+        }
+
+        public void Dispose() => Directory.Delete(_folder, true);
+
+        [Fact]
+        public void TheChosenFileIsReadByItsPlugInWithPresentRdbValuesAndTheWizardMovesOn()
+        {
+            var path = Path.Combine(_folder, "old.RDB");
+            _part.ConfigurationFileName = path;
+            Assert.False(_part.CanClickNext);
+            File.WriteAllText(path, "7");
+            _part.ConfigurationFileName = path;
+            Assert.True(_part.CanClickNext);
+
+            _part.OnNextClick();
+
+            Assert.Equal("PRESENT.7", _context.OldDeviceConfiguration.ParameterConfiguration.Parameters.Single().Value);
+            Assert.Equal(RdbValueType.PresentConfiguration, _context.SerializationParameter.RdbValueType);
+            Assert.Equal(path, _context.ConfigurationFileName);
+            Assert.Same(_next, _controller.CurrentPart);
+        }
+
+        [Fact]
+        public void AFileNoPlugInReadsIsReportedAndKeepsTheStep()
+        {
+            var path = Path.Combine(_folder, "old.txt");
+            File.WriteAllText(path, "7");
+            _part.ConfigurationFileName = path;
+
+            var error = Assert.Throws<LoggedErrorException>(() => _part.OnNextClick());
+
+            Assert.Equal(Resources.message_errorWhileLoadingConfiguration, error.Message);
+            Assert.Null(_context.OldDeviceConfiguration);
+            Assert.Same(_part, _controller.CurrentPart);
+        }
+
+        private class PathProvider : IApplicationPathProvider
+        {
+            public string PluginDirectory { get; set; }
+            public string ReportTemplatePath => null;
+            public string TempDirectory => null;
+            public string MigrationPackageRegistryPath => null;
+            public string MigrationPackageCachePath => null;
+            public string ReportOutputDirectory => null;
+            public string FormViewerTemplateDir => null;
+            public string DocumentationDir => null;
+        }
+    }
+
+    /// <summary>
+    /// An RDB plug-in for the tests: the file's text is the value of every parameter, prefixed by
+    /// the value type asked for; present and new values never differ.
+    /// </summary>
+    [Export(typeof(IConfigurationSerializer))]
+    public class TestRdbSerializer : IConfigurationSerializer, IRdbSerializer
+    {
+        public IStreamFormat SupportedStreamFormat => new FileStreamFormat { FileExtension = "rdb", FileFormatName = "RDB" };
+
+        public IConfiguration DeSerialize(Stream configurationStream, IEnumerable<ParameterDescription> parameterDescriptions, ISerializationParameter serializationParameter)
+        {
+            var value = serializationParameter.GetRdbValueTypeIdentifier() + new StreamReader(configurationStream).ReadToEnd();
+            var parameters = parameterDescriptions.Select(d => new ConfigurationParameter { ParameterDescription = d, Value = value }).ToList();
+            return new DeviceConfiguration { ParameterConfiguration = new DefaultParameterConfiguration { Parameters = parameters } };
+        }
+
+        public bool AreNewAndPresentValuesDifferent(string filePath, IEnumerable<ParameterDescription> deviceParameters) => false;
+    }
+}
