@@ -48,6 +48,9 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard
         /// </summary>
         public event WizardStoppingEventHandler OnWizardStopping;
 
+        /// <summary>
+        /// The context shared by the parts.
+        /// </summary>
         public WizardContext WizardContext { get; private set; }
 
         /// <summary>
@@ -97,11 +100,17 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard
             get { return CurrentPart != null && CurrentPart.IsIncludedInStepCount ? CountedPartsBefore(_currentPartIndex) + 1 : 0; }
         }
 
+        /// <summary>
+        /// The number of parts counted as steps.
+        /// </summary>
         public int TotalStepCount
         {
             get { return _wizardParts.Count(p => p.IsIncludedInStepCount); }
         }
 
+        /// <summary>
+        /// The current part's button states; all false before the wizard starts.
+        /// </summary>
         public bool CanClickNext
         {
             get { return CurrentPart != null && CurrentPart.CanClickNext; }

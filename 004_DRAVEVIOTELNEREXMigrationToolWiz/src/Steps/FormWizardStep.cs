@@ -26,12 +26,19 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Steps
         /// </summary>
         private object _stepControl;
 
+        /// <summary>
+        /// Creates the step for the form; the page is written and shown when the step's control is
+        /// first asked for.
+        /// </summary>
         public FormWizardStep(Form form, IApplicationPathProvider applicationPath)
         {
             Form = form;
             _applicationPath = applicationPath;
         }
 
+        /// <summary>
+        /// The form shown.
+        /// </summary>
         public Form Form { get; private set; }
 
         /// <summary>

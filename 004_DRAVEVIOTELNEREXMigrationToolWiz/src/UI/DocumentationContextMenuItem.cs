@@ -30,6 +30,9 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.UI
             get { return System.IO.Path.GetFileName(Path); }
         }
 
+        /// <summary>
+        /// The documents of a language folder; empty for a document.
+        /// </summary>
         public IList<DocumentationContextMenuItem> Children { get; private set; }
     }
 }

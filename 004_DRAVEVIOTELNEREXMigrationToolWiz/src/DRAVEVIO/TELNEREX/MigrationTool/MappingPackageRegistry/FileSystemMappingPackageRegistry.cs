@@ -24,6 +24,10 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.MappingPackageRegistry
         private readonly ILogger _logger;
         private volatile bool _isCancelled;
 
+        /// <summary>
+        /// Creates the registry over the folder of installed packages and the folder they are
+        /// extracted into; the manager opens the extracted packages.
+        /// </summary>
         public FileSystemMappingPackageRegistry(string registryPath, string cachePath, IMappingPackageManager mappingPackageManager, ILogger logger)
         {
             _registryPath = registryPath;
