@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
-using DRAVEVIO.TELNEREX.Commons.Configurability;
-using DRAVEVIO.TELNEREX.Commons.Configurability.Configuration;
 using DRAVEVIO.TELNEREX.MigrationTool;
 using DRAVEVIO.TELNEREX.MigrationTool.Properties;
 using DRAVEVIO.TELNEREX.MigrationTool.Wizard;
@@ -25,19 +22,18 @@ namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
         private readonly WizardController _controller;
 
         /// <summary>
-        /// The plug-in folder holds a copy of this assembly, which exports an RDB serializer.
+        /// The plug-in folder is the test build's, holding the SerializerLibrary.
         /// </summary>
         public SelectConfigurationFilePartTests()
         {
-            Directory.CreateDirectory(Path.Combine(_folder, "Plugins", "Rdb"));
-            File.Copy(GetType().Assembly.Location, Path.Combine(_folder, "Plugins", "Rdb", "Rdb.dll"));
+            Directory.CreateDirectory(_folder);
             var capability = new CapabilityDescription();
             var group = new ParameterGroup("Settings");
             capability.Parameters.AddSubGroup(group);
             group.AddParameterDescription(new ParameterDescription { Identifier = "P1", Code = "P1", Name = "P1", FullName = "Settings - P1" });
             _context = new WizardContext
             {
-                ApplicationPath = new PathProvider { PluginDirectory = Path.Combine(_folder, "Plugins") },
+                ApplicationPath = new PathProvider { PluginDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins") },
                 ConfigurationMapping = new ConfigurationMapping { OldDevice = new Device { CapabilityDescription = capability } },
                 Logger = new TestLogger()
             };
@@ -51,18 +47,18 @@ namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
         public void Dispose() => Directory.Delete(_folder, true);
 
         [Fact]
-        public void TheChosenFileIsReadByItsPlugInWithPresentRdbValuesAndTheWizardMovesOn()
+        public void TheChosenRdbFileIsReadByItsPlugInWithPresentValuesAndTheWizardMovesOn()
         {
             var path = Path.Combine(_folder, "old.RDB");
             _part.ConfigurationFileName = path;
             Assert.False(_part.CanClickNext);
-            File.WriteAllText(path, "7");
+            File.WriteAllText(path, "[Module1]\nPRESENT.P1 = 7\nNEW.P1 = 7\n");
             _part.ConfigurationFileName = path;
             Assert.True(_part.CanClickNext);
 
             _part.OnNextClick();
 
-            Assert.Equal("PRESENT.7", _context.OldDeviceConfiguration.ParameterConfiguration.Parameters.Single().Value);
+            Assert.Equal("7", _context.OldDeviceConfiguration.ParameterConfiguration.Parameters.Single().Value);
             Assert.Equal(RdbValueType.PresentConfiguration, _context.SerializationParameter.RdbValueType);
             Assert.Equal(path, _context.ConfigurationFileName);
             Assert.Same(_next, _controller.CurrentPart);
@@ -93,24 +89,5 @@ namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
             public string FormViewerTemplateDir => null;
             public string DocumentationDir => null;
         }
-    }
-
-    /// <summary>
-    /// An RDB plug-in for the tests: the file's text is the value of every parameter, prefixed by
-    /// the value type asked for; present and new values never differ.
-    /// </summary>
-    [Export(typeof(IConfigurationSerializer))]
-    public class TestRdbSerializer : IConfigurationSerializer, IRdbSerializer
-    {
-        public IStreamFormat SupportedStreamFormat => new FileStreamFormat { FileExtension = "rdb", FileFormatName = "RDB" };
-
-        public IConfiguration DeSerialize(Stream configurationStream, IEnumerable<ParameterDescription> parameterDescriptions, ISerializationParameter serializationParameter)
-        {
-            var value = serializationParameter.GetRdbValueTypeIdentifier() + new StreamReader(configurationStream).ReadToEnd();
-            var parameters = parameterDescriptions.Select(d => new ConfigurationParameter { ParameterDescription = d, Value = value }).ToList();
-            return new DeviceConfiguration { ParameterConfiguration = new DefaultParameterConfiguration { Parameters = parameters } };
-        }
-
-        public bool AreNewAndPresentValuesDifferent(string filePath, IEnumerable<ParameterDescription> deviceParameters) => false;
     }
 }
