@@ -1,8 +1,8 @@
 // Stand-in for WPF's PresentationFramework, used only where the tests run under Mono, which has no
 // WPF. Mono resolves a class's field types and interface-method signatures when it loads the class,
-// and MEF reflects over every class of a plug-in assembly, so a library holding edit dialogs loads
-// only if the WPF types they name can be resolved. It declares those types with no members; any
-// real WPF call still fails. It is copied next to the tests only and never deployed.
+// and MEF reflects over every class of a plug-in assembly, so a library holding edit dialogs, or a
+// wizard step returning its control, loads only if the WPF types they name can be resolved. It
+// declares those types with no members; any real WPF call still fails. It is copied next to the tests only and never deployed.
 namespace System.Windows
 {
     public class Window
@@ -12,6 +12,10 @@ namespace System.Windows
 
 namespace System.Windows.Controls
 {
+    public class Control
+    {
+    }
+
     public class Grid
     {
     }
