@@ -8,20 +8,10 @@ namespace DRAVEVIO.TELNEREX.JavascriptTypeLibrary.JsxGraph
 {
     /// <summary>
     /// Shared defaults for the JSXGraph curve-fitting blocks: the icon is loaded from the
-    /// subclass's embedded resource, no handlers to remove.
+    /// subclass's embedded resource.
     /// </summary>
-    public abstract class JsxTypeBase : IJavascriptMappingObjectType
+    public abstract class JsxTypeBase : BaseMappingObjectType, IJavascriptMappingObjectType
     {
-        /// <summary>
-        /// The name of the block type shown in the toolbox.
-        /// </summary>
-        public abstract string Name { get; }
-
-        /// <summary>
-        /// The description of the block type.
-        /// </summary>
-        public abstract string Description { get; }
-
         /// <summary>
         /// The type name the JavaScript runtime dispatches on.
         /// </summary>
@@ -33,14 +23,9 @@ namespace DRAVEVIO.TELNEREX.JavascriptTypeLibrary.JsxGraph
         public abstract string IconResourcePath { get; }
 
         /// <summary>
-        /// Creates a block with its default state and connectors.
-        /// </summary>
-        public abstract IMappingObject CreateMappingObject(IMapping parent);
-
-        /// <summary>
         /// Every JSXGraph block belongs to the curve-fitting category.
         /// </summary>
-        public MappingObjectTypeCategory Category
+        public override MappingObjectTypeCategory Category
         {
             get { return MappingObjectTypeCategory.JS_CurveFitting; }
         }
@@ -48,7 +33,7 @@ namespace DRAVEVIO.TELNEREX.JavascriptTypeLibrary.JsxGraph
         /// <summary>
         /// The icon loaded from <see cref="IconResourcePath"/>.
         /// </summary>
-        public BitmapImage Icon
+        public override BitmapImage Icon
         {
             get { return ImageResourceLoader.Load(IconResourcePath); }
         }
@@ -56,16 +41,9 @@ namespace DRAVEVIO.TELNEREX.JavascriptTypeLibrary.JsxGraph
         /// <summary>
         /// Light blue marks the JSXGraph blocks in the editor.
         /// </summary>
-        public virtual Color ColorIdentifier
+        public override Color ColorIdentifier
         {
             get { return Color.FromRgb(0xB4, 0xD2, 0xF0); }
-        }
-
-        /// <summary>
-        /// Empty by default; a type that attaches handlers to its objects removes them here.
-        /// </summary>
-        public virtual void Dispose(IMappingObject mappingObject)
-        {
         }
     }
 }
