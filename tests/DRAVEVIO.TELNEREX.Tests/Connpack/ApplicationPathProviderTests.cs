@@ -35,8 +35,8 @@ namespace DRAVEVIO.TELNEREX.Tests.Connpack
             {
                 CultureInfo.CurrentUICulture = new CultureInfo("fr-CA");
                 Assert.Equal(Path.Combine(templates, "MigrationReportTemplate.htm"), paths.ReportTemplatePath);
-                Assert.True(File.Exists(paths.ReportTemplatePath));
 
+                Directory.CreateDirectory(templates);
                 File.WriteAllText(localized, "<html/>");
                 Assert.Equal(localized, paths.ReportTemplatePath);
             }

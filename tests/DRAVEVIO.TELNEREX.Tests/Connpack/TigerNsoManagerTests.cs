@@ -63,7 +63,7 @@ namespace DRAVEVIO.TELNEREX.Tests.Connpack
             Assert.True(_manager.IsValidOrderCode(ied, "HB1234"));
             _manager.GeneratePreConfiguration(ied, "HB1234", progress);
 
-            Assert.Equal(new[] { 1, 25, 50, 75, 100, 99 }, progress.Updates.Select(u => u.Item1));
+            Assert.Equal(new[] { 1d, 25, 50, 75, 100, 99 }, progress.Updates.Select(u => u.Item1));
             Assert.Equal("Finishing...", progress.Updates.Last().Item2);
             Assert.Equal("HB1234", ((PCMNavigatorStructureObject)ied).OrderCode);
             Assert.Equal("Feeder 1", ied.Caption);
