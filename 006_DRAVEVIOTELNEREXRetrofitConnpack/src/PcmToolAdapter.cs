@@ -164,13 +164,28 @@ namespace DRAVEVIO.TELNEREX.RetrofitConnpack
             if (actTool == null)
             {
                 AddWarning(evaluationContext, null, string.Format(Resources.message_errorActToolNotFoundFormat, DescribeConnections(connections.Select(c => c.Value))));
+            }
+            else if (!CommitFunctionBlocks(actTool, evaluationContext, connections, orderCode, progressListener))
+            {
                 return;
             }
+
+            progressListener.UpdateProgress(100, Resources.progressMsg_committingChangesToFunctionBlocks);
+            _logger.Log(LogLevel.Info, string.Format(Resources.message_retrofitProgress, DateTime.Now.ToShortDateString(), DateTime.Now.ToLongTimeString()));
+        }
+
+        /// <summary>
+        /// Adds the function block instances, then disconnects and connects the signals; false when
+        /// cancelled on the way.
+        /// </summary>
+        private bool CommitFunctionBlocks(IPCMActTool actTool, IEvaluationContext evaluationContext, List<KeyValuePair<IMappingObject, FunctionBlockConnection>> connections,
+            string orderCode, IProgressListener progressListener)
+        {
             foreach (var instantiation in evaluationContext.FunctionBlockInstantiations)
             {
                 if (_isCommitCanceled)
                 {
-                    return;
+                    return false;
                 }
                 var functionBlock = instantiation.Value.FunctionBlockDescription;
                 Guid newId;
@@ -198,14 +213,12 @@ namespace DRAVEVIO.TELNEREX.RetrofitConnpack
                 {
                     if (_isCommitCanceled)
                     {
-                        return;
+                        return false;
                     }
                     CommitConnection(actTool, evaluationContext, connection.Key, connection.Value, orderCode);
                 }
             }
-
-            progressListener.UpdateProgress(100, Resources.progressMsg_committingChangesToFunctionBlocks);
-            _logger.Log(LogLevel.Info, string.Format(Resources.message_retrofitProgress, DateTime.Now.ToShortDateString(), DateTime.Now.ToLongTimeString()));
+            return true;
         }
 
         /// <summary>
