@@ -2,7 +2,8 @@
 // WPF. Mono resolves a class's field types and interface-method signatures when it loads the class,
 // and MEF reflects over every class of a plug-in assembly, so a library holding edit dialogs, or a
 // wizard step returning its control, loads only if the WPF types they name can be resolved. It
-// declares those types with no members; any real WPF call still fails. It is copied next to the tests only and never deployed.
+// declares those types with no members; any real WPF call still fails. It is copied next to the
+// tests only and never deployed.
 namespace System.Windows
 {
     public class Window
