@@ -60,6 +60,24 @@ namespace DRAVEVIO.TELNEREX.Model.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to A form shown to the user during the migration. Its outputs are the values its data flow gives the form's output connectors.
+        /// </summary>
+        internal static string text_formTypeDescription {
+            get {
+                return ResourceManager.GetString("text_formTypeDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Form.
+        /// </summary>
+        internal static string text_formTypeName {
+            get {
+                return ResourceManager.GetString("text_formTypeName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Value {0} of {1} is not a multiple of the step {2}, and the next multiple is above the maximum {3}; the value was set to {4}.
         /// </summary>
         internal static string text_minStepValueCoercedDownFormat {

@@ -5,14 +5,18 @@ namespace DRAVEVIO.TELNEREX.Tests.Commons
     using System.IO;
     using System.Linq;
     using System.Windows;
+    using System.Windows.Media.Imaging;
     using System.Xml.Linq;
+    using DRAVEVIO.TELNEREX.Commons.DeviceRegistry;
     using DRAVEVIO.TELNEREX.Commons.Forms;
     using DRAVEVIO.TELNEREX.Commons.Mapping;
     using DRAVEVIO.TELNEREX.Commons.Mapping.TypeRegistry;
     using DRAVEVIO.TELNEREX.Commons.Mapping.TypeResolving;
+    using DRAVEVIO.TELNEREX.Model;
     using DRAVEVIO.TELNEREX.Model.Mapping;
     using DRAVEVIO.TELNEREX.Model.Mapping.Impl;
     using Xunit;
+    using MappingImpl = DRAVEVIO.TELNEREX.Model.Mapping.Impl.Mapping;
 
     public class MappingSerializationTests
     {
@@ -67,6 +71,47 @@ namespace DRAVEVIO.TELNEREX.Tests.Commons
             Assert.Equal(probe.Outputs.Single().Id, restored.Outputs.Single().Id);
             element.SetAttributeValue("MappingObjectTypeName", "No.Such.Type");
             Assert.Throws<InvalidOperationException>(() => serializer.DeserializeMappingObject(element, null, null));
+        }
+
+        [Fact]
+        public void PackageKeepsTheFormsOfItsFormNodesAndRestoresTheNodes()
+        {
+            IMappingObject source, target;
+            var package = Sample.Package(out source, out target);
+            package.BaseUri = new Uri(Sample.TempDirectory());
+            package.NewDevice.Type = DeviceType.New;
+            package.Author = package.MigrationToolMinVersion = package.OrderCodeTargetPattern = string.Empty;
+            var serializer = Sample.XmlSerializer(new StaticMappingObjectTypeRegistry());
+            var forms = new DefaultFormRegistryFactory(new TestLogger(), serializer);
+            Form used = new Form { Name = "Used", Html = "<p/>", DataFlow = new MappingImpl(null) { UiName = "Flow" } };
+            Form unused = new Form { Name = "Unused", Html = "<p/>", DataFlow = new MappingImpl(null) { UiName = "Flow" } };
+            forms.Create(package.FormUri).Add(used);
+            forms.Create(package.FormUri).Add(unused);
+            var node = Sample.Add(package.Mapping, new FormMappingObjectType(used));
+            var manager = new FileSystemMappingPackageManager(new DeviceList(), forms, serializer, null, Sample.TempDirectory(), new TestLogger());
+            var packageUri = new Uri(Path.Combine(Sample.TempDirectory(), "Forms.mpkg"));
+
+            manager.Save(package, packageUri);
+            var opened = manager.Open(packageUri);
+
+            var restored = opened.Mapping.MappingObjects.Single(o => o.Id == node.Id);
+            Assert.Equal("Used", restored.UiName);
+            Assert.Equal(used.Id, ((FormMappingObjectType)restored.MappingObjectType).Form.Id);
+            Assert.Equal(new[] { used.Id }, forms.Create(opened.FormUri).GetAll().Select(f => f.Id));
+        }
+
+        /// <summary>
+        /// The package's devices, kept in memory: the device files need WPF to read the images.
+        /// </summary>
+        private class DeviceList : List<Device>, IDeviceRegistryFactory, IDeviceRegistry
+        {
+            public IDeviceRegistry Create(Uri baseUri) => this;
+            public IEnumerable<Device> GetAll() => this;
+            public IEnumerable<Device> GetByType(DeviceType type) => this.Where(d => d.Type == type);
+            public Device GetByName(string name) => this.Single(d => d.Name == name);
+            public void Save(Device device) => Add(device);
+            public BitmapImage ReadDeviceImage(Uri imageUri) => null;
+            void IDeviceRegistry.Remove(Device device) => Remove(device);
         }
     }
 }

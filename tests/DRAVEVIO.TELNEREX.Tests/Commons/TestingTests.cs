@@ -2,12 +2,17 @@ namespace DRAVEVIO.TELNEREX.Tests.Commons
 {
     using System.IO;
     using System.Linq;
+    using Cydevik.IceGraph.Default.DataModel.Impl;
     using DRAVEVIO.TELNEREX.Commons.Evaluation;
     using DRAVEVIO.TELNEREX.Commons.Reporting.Test;
     using DRAVEVIO.TELNEREX.Commons.Testing;
+    using DRAVEVIO.TELNEREX.JavascriptTypeLibrary.Connectors.Output;
+    using DRAVEVIO.TELNEREX.Model;
     using DRAVEVIO.TELNEREX.Model.Mapping;
+    using DRAVEVIO.TELNEREX.Model.Mapping.Impl;
     using DRAVEVIO.TELNEREX.Model.Testing;
     using Xunit;
+    using MappingImpl = DRAVEVIO.TELNEREX.Model.Mapping.Impl.Mapping;
 
     public class TestingTests
     {
@@ -52,6 +57,23 @@ namespace DRAVEVIO.TELNEREX.Tests.Commons
             Assert.Equal(new[] { "empty input", "no expectation" }, tests.Select(t => t.Name));
             Assert.Equal(new[] { null, "3" }, tests.Select(t => t.InputValues.Single().Value));
             Assert.Equal(new[] { "{null}", null }, tests.Select(t => t.TargetValues.Single().ExpectedValue));
+        }
+        [Fact]
+        public void TestRunFillsAFormThroughItsDataFlow()
+        {
+            IMappingObject source, target;
+            var package = Sample.Package(out source, out target);
+            var form = new Form { Name = "Asks", DataFlow = new MappingImpl(null) };
+            Sample.Add(form.DataFlow, new OutputConnectorJavascriptType());
+            var node = Sample.Add(package.Mapping, new FormMappingObjectType(form));
+            var asked = Sample.Add(package.Mapping, new OutputParameter(Sample.Parameter(package.NewDevice)));
+            new SimpleConnection(node.Outputs.Single(), asked.Inputs.Single());
+            var test = Sample.Test("form", asked, package, "4", "4");
+
+            test.RunTest(new AsyncEvaluationStrategy());
+
+            Assert.Equal(TestStatus.Success, test.TestStatus);
+            Assert.Equal("4", form.DataFlow.MappingObjects.Single().State);
         }
     }
 }

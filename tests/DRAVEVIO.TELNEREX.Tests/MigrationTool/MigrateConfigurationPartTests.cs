@@ -2,11 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
 using Cydevik.IceGraph.Core.DataModel;
 using Cydevik.IceGraph.Default.DataModel.Impl;
 using DRAVEVIO.TELNEREX.Commons.Evaluation;
+using DRAVEVIO.TELNEREX.JavascriptTypeLibrary.Connectors.Output;
 using DRAVEVIO.TELNEREX.MigrationTool.Wizard;
 using DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.MigrateConfiguration;
 using DRAVEVIO.TELNEREX.MigrationTool.Wizard.Steps;
@@ -15,7 +14,9 @@ using DRAVEVIO.TELNEREX.Model.Configurability.Capability;
 using DRAVEVIO.TELNEREX.Model.Configurability.Configuration;
 using DRAVEVIO.TELNEREX.Model.Mapping;
 using DRAVEVIO.TELNEREX.Model.Mapping.Impl;
+using DRAVEVIO.TELNEREX.Tests.Commons;
 using Xunit;
+using MappingImpl = DRAVEVIO.TELNEREX.Model.Mapping.Impl.Mapping;
 
 namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
 {
@@ -25,30 +26,34 @@ namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
         private readonly TestPart _orderCode, _confirm;
         private readonly WizardContext _context;
         private readonly WizardController _controller;
-        private readonly FormType _first = new FormType("first"), _second = new FormType("second");
+        private readonly Form _first = MakeForm("first"), _second = MakeForm("second");
 
         /// <summary>
-        /// The package maps the old P1 through two forms, each appending its name, to the new Q1.
+        /// The package maps the old P1 to the new Q1, and asks two forms for the new Q2 and Q3.
         /// </summary>
         public MigrateConfigurationPartTests()
         {
-            var package = new ConfigurationMapping(new AsyncEvaluationStrategy()) { OldDevice = MakeDevice("P1"), NewDevice = MakeDevice("Q1") };
-            var chain = new IMappingObjectType[]
+            var package = new ConfigurationMapping(new AsyncEvaluationStrategy()) { OldDevice = MakeDevice("P1"), NewDevice = MakeDevice("Q1", "Q2", "Q3") };
+            var targets = package.NewDevice.CapabilityDescription.GetAllParameters().ToList();
+            var sources = new IMappingObjectType[]
             {
-                new InputParameter(package.OldDevice.CapabilityDescription.GetAllParameters().Single()), _first, _second,
-                new OutputParameter(package.NewDevice.CapabilityDescription.GetAllParameters().Single())
-            }.Select(t => t.CreateMappingObject(package.Mapping)).ToList();
-            chain.ForEach(package.Mapping.MappingObjects.Add);
-            for (var i = 1; i < chain.Count; i++)
+                new InputParameter(package.OldDevice.CapabilityDescription.GetAllParameters().Single()),
+                new FormMappingObjectType(_first), new FormMappingObjectType(_second)
+            };
+            for (var i = 0; i < sources.Length; i++)
             {
-                new SimpleConnection(chain[i - 1].Outputs.Single(), chain[i].Inputs.Single());
+                var source = sources[i].CreateMappingObject(package.Mapping);
+                var target = new OutputParameter(targets[i]).CreateMappingObject(package.Mapping);
+                package.Mapping.MappingObjects.Add(source);
+                package.Mapping.MappingObjects.Add(target);
+                new SimpleConnection(source.Outputs.Single(), target.Inputs.Single());
             }
 
-            var source = new ConfigurationParameter { ParameterDescription = package.OldDevice.CapabilityDescription.GetAllParameters().Single(), Value = "7" };
+            var value = new ConfigurationParameter { ParameterDescription = package.OldDevice.CapabilityDescription.GetAllParameters().Single(), Value = "7" };
             _context = new WizardContext
             {
                 ConfigurationMapping = package,
-                OldDeviceConfiguration = new DeviceConfiguration { ParameterConfiguration = new DefaultParameterConfiguration { Parameters = new List<ConfigurationParameter> { source } } },
+                OldDeviceConfiguration = new DeviceConfiguration { ParameterConfiguration = new DefaultParameterConfiguration { Parameters = new List<ConfigurationParameter> { value } } },
                 OrderCode = new OrderCode("HB1E"),
                 Logger = new TestLogger()
             };
@@ -59,40 +64,61 @@ namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
             _controller.ShowNextPart();
         }
 
-        private static Device MakeDevice(string parameterId)
+        private static Form MakeForm(string name)
+        {
+            var form = new Form { Name = name, DataFlow = new MappingImpl(null) };
+            Sample.Add(form.DataFlow, new OutputConnectorJavascriptType());
+            return form;
+        }
+
+        private static Device MakeDevice(params string[] parameterIds)
         {
             var capability = new CapabilityDescription();
             var group = new ParameterGroup("Settings");
             capability.Parameters.AddSubGroup(group);
-            group.AddParameterDescription(new ParameterDescription { Identifier = parameterId, Code = parameterId, Name = parameterId, FullName = "Settings - " + parameterId });
-            return new Device { Name = parameterId, CapabilityDescription = capability };
+            foreach (var id in parameterIds)
+            {
+                group.AddParameterDescription(new ParameterDescription { Identifier = id, Code = id, Name = id, FullName = "Settings - " + id });
+            }
+            return new Device { Name = parameterIds[0], CapabilityDescription = capability };
         }
 
         /// <summary>
-        /// Enters the part and runs the migration the preparation step would continue with; the
-        /// preparation itself shows a WPF progress step, which cannot load here.
+        /// Moves the wizard to the part and runs the migration its preparation would continue
+        /// with; the preparation shows a progress step on a thread of its own.
         /// </summary>
         private void EnterAndMigrate()
         {
-            Assert.ThrowsAny<TypeLoadException>(() => _controller.ShowNextPart());
+            typeof(WizardController).GetMethod("SetCurrentPart", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_controller, new object[] { 1 });
             typeof(MigrateConfigurationPart).GetMethod("ExecuteMigration", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_part, null);
         }
+
+        /// <summary>
+        /// Enters a value into the shown form, as its page does on Next.
+        /// </summary>
+        private void Enter(string value)
+        {
+            ShownForm.DataFlow.MappingObjects.Single().State = value;
+            _part.OnNextClick();
+        }
+
+        private IEnumerable<string> MigratedValues => _context.MigratedConfiguration.ParameterConfiguration.Parameters.Select(p => p.Value);
 
         private Form ShownForm => ((FormWizardStep)_controller.CurrentStep).Form;
 
         [Fact]
-        public void FormsAreShownAsStepsAndNextFinishesTheMigration()
+        public void FormsAreShownAsStepsAndTheirValuesReachTheNewParameters()
         {
             EnterAndMigrate();
-            Assert.Same(_first.Form, ShownForm);
+            Assert.Same(_first, ShownForm);
             Assert.True(_controller.CanClickNext && _controller.CanClickPrevious && _controller.CanClickCancel);
 
-            _part.OnNextClick();
-            Assert.Same(_second.Form, ShownForm);
-            _part.OnNextClick();
+            Enter("7.5");
+            Assert.Same(_second, ShownForm);
+            Enter("on");
 
             Assert.Same(_confirm, _controller.CurrentPart);
-            Assert.Equal("7 first second", _context.MigratedConfiguration.ParameterConfiguration.Parameters.Single().Value);
+            Assert.Equal(new[] { "7", "7.5", "on" }, MigratedValues);
             Assert.Equal("HB1E", ((EvaluationContext)_context.EvaluationContext).OrderCode.Value);
         }
 
@@ -100,66 +126,17 @@ namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
         public void BackRewindsToThePreviousFormAndFromTheFirstFormToThePreviousPart()
         {
             EnterAndMigrate();
-            _part.OnNextClick();
+            Enter("7.5");
 
             _part.OnPreviousClick();
-            Assert.Same(_first.Form, ShownForm);
-            Assert.Null(_second.Output);
+            Assert.Same(_first, ShownForm);
             _part.OnPreviousClick();
             Assert.Same(_orderCode, _controller.CurrentPart);
 
             EnterAndMigrate();
-            _part.OnNextClick();
-            _part.OnNextClick();
-            Assert.Equal("7 first second", _context.MigratedConfiguration.ParameterConfiguration.Parameters.Single().Value);
-        }
-
-        /// <summary>
-        /// A form type showing its form through the context's viewer; continuing appends its name.
-        /// </summary>
-        private class FormType : IFormMappingObjectType
-        {
-            private IMappingObject _mappingObject;
-
-            public FormType(string name)
-            {
-                Form = new Form { Name = name };
-            }
-
-            public Form Form { get; }
-            public string Output => _mappingObject.Outputs[0].Value;
-            public string Name => Form.Name;
-            public string Description => Form.Name;
-            public MappingObjectTypeCategory Category => MappingObjectTypeCategory.Miscellaneous;
-            public BitmapImage Icon => null;
-            public Color ColorIdentifier => default(Color);
-            public IEnumerable<ITypeParameter> Parameters => new[] { Form };
-
-            public IMappingObject CreateMappingObject(IMapping parent)
-            {
-                _mappingObject = new MappingObject(this, parent);
-                _mappingObject.Inputs.Add(new InputConnector(ConnectorType.Value, "in"));
-                _mappingObject.Outputs.Add(new OutputConnector(ConnectorType.Value, "out"));
-                return _mappingObject;
-            }
-
-            public void Evaluate(IMappingObject mappingObject, IEvaluationContext evaluationContext, Action continueAction)
-            {
-                evaluationContext.FormViewer.Show(Form, () =>
-                {
-                    mappingObject.Outputs[0].Value = mappingObject.Inputs[0].Value + " " + Form.Name;
-                    continueAction();
-                });
-            }
-
-            public void Devaluate(IMappingObject mappingObject, IEvaluationContext evaluationContext, Action continueAction)
-            {
-                mappingObject.Outputs[0].Value = null;
-                continueAction();
-            }
-
-            public IParameterizedMappingObjectType Copy(ConfigurationMapping targetMapping) => this;
-            public void Dispose(IMappingObject mappingObject) { }
+            Enter("8");
+            Enter("off");
+            Assert.Equal(new[] { "7", "8", "off" }, MigratedValues);
         }
     }
 }

@@ -16,6 +16,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Mapping.TypeRegistry
             // argument.
             _mappingObjectTypes.Add(new InputParameter(null));
             _mappingObjectTypes.Add(new OutputParameter(null));
+            _mappingObjectTypes.Add(new FormMappingObjectType(null));
         }
 
         public IEnumerable<IMappingObjectType> GetMappingObjectTypes()
@@ -32,8 +33,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Mapping.TypeRegistry
 
         /// <summary>
         /// A new instance is built through the constructor that matches the runtime types of the
-        /// arguments exactly. With the two types registered here, the result is null unless one of
-        /// them implements IParameterizedMappingObjectType.
+        /// arguments exactly.
         /// </summary>
         public IParameterizedMappingObjectType GetParametrizedMappingObjectType(string fullTypeName, params ITypeParameter[] parameters)
         {
