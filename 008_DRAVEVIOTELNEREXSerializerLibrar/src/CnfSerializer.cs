@@ -201,9 +201,8 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
 
             if (codeAttribute != null)
             {
-                // Only the text between the first and second colon is taken, quotes removed; a
-                // value that itself holds a colon is cut short.
-                return codeAttribute.Split(':')[1].Trim().Replace("\"", "");
+                // Everything after the first colon is taken, quotes removed.
+                return codeAttribute.Split(new[] { ':' }, 2)[1].Trim().Replace("\"", "");
             }
 
             return null;

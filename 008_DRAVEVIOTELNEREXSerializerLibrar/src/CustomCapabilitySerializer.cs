@@ -97,9 +97,7 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
             CapabilityDescription device = new CapabilityDescription();
 
             ReadAndParseParameters(readDoc.Root, device.Parameters);
-            // Groups are read one level deep only: nested ParameterGroup elements inside a group,
-            // which Serialize writes, are not read back.
-            foreach (ParameterGroup parameterGroup in ReadParameterGroups(readDoc))
+            foreach (ParameterGroup parameterGroup in ReadParameterGroups(readDoc.Root))
             {
                 device.Parameters.AddSubGroup(parameterGroup);
             }
@@ -107,13 +105,14 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
             return device;
         }
 
-        private List<ParameterGroup> ReadParameterGroups(XDocument doc)
+        private List<ParameterGroup> ReadParameterGroups(XElement parentElement)
         {
-            var groupElements = doc.Root.Elements("ParameterGroup");
+            var groupElements = parentElement.Elements("ParameterGroup");
             return groupElements.Select(groupElement =>
             {
                 var parameterGroup = new ParameterGroup(groupElement.Attribute("name").Value);
                 ReadAndParseParameters(groupElement, parameterGroup);
+                ReadParameterGroups(groupElement).ForEach(parameterGroup.AddSubGroup);
                 return parameterGroup;
             }).ToList();
         }

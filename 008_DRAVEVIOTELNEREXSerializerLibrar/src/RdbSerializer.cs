@@ -73,9 +73,9 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
                     // identifier "Module2_X"; the module name is the header line with brackets
                     // trimmed.
                     string identifier = isDravevioDrive ? string.Format("{0}_{1}", moduleName, valSetWithoutIdentifier.Split('=')[0].Trim()) : valSetWithoutIdentifier.Split('=')[0].Trim();
-                    // Only the text between the first and second '=' is kept as the value, and a
-                    // matching line without '=' throws IndexOutOfRangeException.
-                    string value = valSetWithoutIdentifier.Split('=')[1].Trim();
+                    // Everything after the first '=' is kept as the value, and a matching line
+                    // without '=' throws IndexOutOfRangeException.
+                    string value = valSetWithoutIdentifier.Split(new[] { '=' }, 2)[1].Trim();
                     value = RemoveTrailingDotIfDecimal(value);
                     // SingleOrDefault throws if two device parameters share an identifier; lines
                     // with no matching parameter are skipped silently.

@@ -167,6 +167,12 @@ namespace DRAVEVIO.TELNEREX.Commons.DeviceRegistry
                 }
             }
 
+            // New devices must have a capability description.
+            if (device.Type == DeviceType.New && device.CapabilityDescription == null)
+            {
+                throw new ArgumentNullException("device", string.Format(Resources.exception_capabilityFileNotSetFormat, device.Name));
+            }
+
             if (!Directory.Exists(device.Folder))
             {
                 Logger.Log(LogLevel.Debug, string.Format("Device didn't exist, creating a new directory at: {0}", device.Folder));
@@ -174,13 +180,6 @@ namespace DRAVEVIO.TELNEREX.Commons.DeviceRegistry
             }
 
             string targetDirectory = device.Folder;
-
-            // New devices must have a capability description. This check runs after the folder has
-            // been created, so a throw here can leave an empty device folder behind.
-            if (device.Type == DeviceType.New && device.CapabilityDescription == null)
-            {
-                throw new ArgumentNullException("device", string.Format(Resources.exception_capabilityFileNotSetFormat, device.Name));
-            }
 
             if (device.Type == DeviceType.Old && device.CapabilityDescription == null)
             {

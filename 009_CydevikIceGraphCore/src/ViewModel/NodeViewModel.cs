@@ -152,10 +152,15 @@ namespace Cydevik.IceGraph.Core.ViewModel
         }
 
         /// <summary>
-        /// Asks the canvas to remove the node from itself and from the graph.
+        /// Deletes the node's connections and asks the canvas to remove the node from itself and
+        /// from the graph.
         /// </summary>
         public void Delete()
         {
+            foreach (ConnectionViewModel<T> connection in InputConnectors.Concat(OutputConnectors).SelectMany(c => c.Connections).ToList())
+            {
+                connection.Delete();
+            }
             MessengerInstance.Send(new NodeDeletedEvent<T>(this), _messagingToken);
         }
 

@@ -56,7 +56,7 @@ namespace DRAVEVIO.TELNEREX.Tests.IceGraph
         [Fact]
         public void DetachClearsTheEndsAndStopsTheValue()
         {
-            var output = new OutputConnector(ConnectorType.Value, "out");
+            var output = new OutputConnector(ConnectorType.Value, "out") { Value = "-3" };
             var input = new InputConnector(ConnectorType.Value, "in");
             var connection = new SimpleConnection(output, input);
             string changing = null;

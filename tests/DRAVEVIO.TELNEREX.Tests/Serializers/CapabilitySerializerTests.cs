@@ -25,7 +25,7 @@ COMMAND
 /* a block comment
    spanning two lines
 */ CODE: FRQ
-EXPLANATION: ""Frequency""
+EXPLANATION: ""Frequency: stage 1""
 CASE 1
 COMMAND
 CODE: MOD
@@ -45,6 +45,7 @@ EXPLANATION: ""Ignored""
   <ParameterGroup name='Motor'>
     <Parameter><Identifier>VOL</Identifier><Code>V</Code><Name>Volume</Name><FullName>Motor - Volume</FullName><Description>Output volume</Description></Parameter>
     <Parameter><Identifier>FRQ</Identifier><Name>Frequency</Name></Parameter>
+    <ParameterGroup name='Nested'><Parameter><Identifier>NESTED.X</Identifier></Parameter></ParameterGroup>
   </ParameterGroup>
 </CapabilityDescription>";
 
@@ -117,8 +118,8 @@ DESC_LABEL=Free text label = name
 
             var parameters = capability.GetAllParameters().ToList();
             Assert.Equal(new[] { "VOL", "FRQ", "MOD" }, parameters.Select(p => p.Identifier));
-            Assert.Equal(new[] { "Volume", "Frequency", "Mode" }, parameters.Select(p => p.FullName));
-            Assert.Equal("Frequency (FRQ)", parameters[1].Description);
+            Assert.Equal(new[] { "Volume", "Frequency: stage 1", "Mode" }, parameters.Select(p => p.FullName));
+            Assert.Equal("Frequency: stage 1 (FRQ)", parameters[1].Description);
             // The migration report reads Parent.Name.
             Assert.All(parameters, p => Assert.Equal("", p.Parent.Name));
         }
@@ -142,6 +143,9 @@ DESC_LABEL=Free text label = name
             Assert.Equal(new[] { "V", "FRQ" }, motor.ParameterDescriptions.Select(p => p.Code));
             Assert.Equal(new[] { "Motor - Volume", "Frequency" }, motor.ParameterDescriptions.Select(p => p.FullName));
             Assert.All(motor.ParameterDescriptions, p => Assert.Same(motor, p.Parent));
+            var nested = motor.SubGroupings.Single();
+            Assert.Same(motor, nested.Parent);
+            Assert.Equal("NESTED.X", nested.ParameterDescriptions.Single().Identifier);
         }
 
         [Fact]

@@ -69,6 +69,7 @@ namespace DRAVEVIO.TELNEREX.Tests.Serializers
         {
             Assert.True(AreDifferent(Rdb));
             Assert.False(AreDifferent(RdbModules));
+            Assert.True(AreDifferent("PRESENT.MOD = speed=fast\nNEW.MOD = speed=slow\n"));
             Assert.Equal("No new value specified: VOL.", Assert.ThrowsAny<Exception>(() => AreDifferent("PRESENT.VOL = 1\n")).Message);
         }
 

@@ -144,13 +144,14 @@ namespace Cydevik.IceGraph.Default.DataModel.Impl
         }
 
         /// <summary>
-        /// Detaches the connection and clears its end at this connector.
+        /// Detaches the connection and clears its end at this connector; an input loses its value.
         /// </summary>
         public void DetachConnection(IConnection connection)
         {
             if (_direction == ConnectionDirection.To)
             {
                 connection.Destination = null;
+                Value = null;
             }
             else
             {
