@@ -3,7 +3,7 @@ using System;
 namespace DRAVEVIO.TELNEREX.Commons.Log
 {
     /// <summary>
-    /// The weight of the <see cref="LogLevel"/> with <see cref="LogLevel.Debug"/> being
+    /// The weight of the <see cref="LogLevel"/> with <see cref="LogLevel.None"/> being
     /// the lowest and <see cref="LogLevel.Fatal"/> being the highest.
     /// </summary>
     public enum LogLevel
@@ -17,6 +17,9 @@ namespace DRAVEVIO.TELNEREX.Commons.Log
         Warning = 20, 
         Error = 30,
         Fatal = 40,
+        /// <summary>
+        /// Below Debug; the PCM logger writes it in the host's Wizard category.
+        /// </summary>
         None = -10
     }
 

@@ -21,10 +21,9 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Steps
         private string _pagePath;
 
         /// <summary>
-        /// The control holding the browser, kept for the step's life so the values entered stay;
-        /// held as object so the step also loads where WPF is absent.
+        /// The control holding the browser, kept for the step's life so the values entered stay.
         /// </summary>
-        private object _stepControl;
+        private ContentControl _stepControl;
 
         /// <summary>
         /// Creates the step for the form; the page is written and shown when the step's control is
@@ -53,7 +52,7 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Steps
 
         public override Control StepControl
         {
-            get { return (Control)(_stepControl ?? (_stepControl = CreateStepControl())); }
+            get { return _stepControl ?? (_stepControl = CreateStepControl()); }
         }
 
         /// <summary>
@@ -83,7 +82,7 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Steps
             }
         }
 
-        private Control CreateStepControl()
+        private ContentControl CreateStepControl()
         {
             var browser = new WebBrowser();
             browser.Navigate(new Uri(WritePage()));
@@ -107,12 +106,12 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Steps
 
         private string ReadOutputValues()
         {
-            return (string)((WebBrowser)((ContentControl)_stepControl).Content).InvokeScript("getOutputValues");
+            return (string)((WebBrowser)_stepControl.Content).InvokeScript("getOutputValues");
         }
 
         private void DisposeBrowser()
         {
-            ((WebBrowser)((ContentControl)_stepControl).Content).Dispose();
+            ((WebBrowser)_stepControl.Content).Dispose();
         }
     }
 }

@@ -29,8 +29,7 @@ namespace DRAVEVIO.TELNEREX.Model.Configurability
         }
 
         /// <summary>
-        /// Reads an operator symbol: "!=" is NotEqual, any other symbol the default Equal. (The
-        /// code names no symbols; this is the plainest reading.)
+        /// Reads an operator symbol: "!=" is NotEqual, any other symbol the default Equal.
         /// </summary>
         /// <param name="symbol">The operator symbol.</param>
         public static ConditionOperator ParseOperator(string symbol)

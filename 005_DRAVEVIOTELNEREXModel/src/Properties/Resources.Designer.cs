@@ -12,7 +12,7 @@ namespace DRAVEVIO.TELNEREX.Model.Properties {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class Resources {
+    public class Resources {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -26,7 +26,7 @@ namespace DRAVEVIO.TELNEREX.Model.Properties {
         ///   Returns the cached ResourceManager instance used by this class.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Resources.ResourceManager ResourceManager {
+        public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
                     global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("DRAVEVIO.TELNEREX.Model.Properties.Resources", typeof(Resources).Assembly);
@@ -41,7 +41,7 @@ namespace DRAVEVIO.TELNEREX.Model.Properties {
         ///   resource lookups using this strongly typed resource class.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Globalization.CultureInfo Culture {
+        public static global::System.Globalization.CultureInfo Culture {
             get {
                 return resourceCulture;
             }
@@ -53,7 +53,7 @@ namespace DRAVEVIO.TELNEREX.Model.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Value must be one of the available values: {0}.
         /// </summary>
-        internal static string text_availableValuesFormat {
+        public static string text_availableValuesFormat {
             get {
                 return ResourceManager.GetString("text_availableValuesFormat", resourceCulture);
             }
@@ -62,7 +62,7 @@ namespace DRAVEVIO.TELNEREX.Model.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Value {0} of {1} is not a multiple of the step {2}, and the next multiple is above the maximum {3}; the value was set to {4}.
         /// </summary>
-        internal static string text_minStepValueCoercedDownFormat {
+        public static string text_minStepValueCoercedDownFormat {
             get {
                 return ResourceManager.GetString("text_minStepValueCoercedDownFormat", resourceCulture);
             }
@@ -71,7 +71,7 @@ namespace DRAVEVIO.TELNEREX.Model.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Value {0} of {1} is not a multiple of the step {2}; the value was set to {3}.
         /// </summary>
-        internal static string text_minStepValueCoercedUpFormat {
+        public static string text_minStepValueCoercedUpFormat {
             get {
                 return ResourceManager.GetString("text_minStepValueCoercedUpFormat", resourceCulture);
             }
@@ -80,7 +80,7 @@ namespace DRAVEVIO.TELNEREX.Model.Properties {
         /// <summary>
         ///   Looks up a localized string similar to The old configuration has no value for the parameter {0}.
         /// </summary>
-        internal static string text_sourceParameterMissingFormat {
+        public static string text_sourceParameterMissingFormat {
             get {
                 return ResourceManager.GetString("text_sourceParameterMissingFormat", resourceCulture);
             }
@@ -89,7 +89,7 @@ namespace DRAVEVIO.TELNEREX.Model.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Value must be at most {0} characters long.
         /// </summary>
-        internal static string text_valueLengthLteFormat {
+        public static string text_valueLengthLteFormat {
             get {
                 return ResourceManager.GetString("text_valueLengthLteFormat", resourceCulture);
             }
@@ -98,7 +98,7 @@ namespace DRAVEVIO.TELNEREX.Model.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Value must be a number.
         /// </summary>
-        internal static string text_valueNotNumeric {
+        public static string text_valueNotNumeric {
             get {
                 return ResourceManager.GetString("text_valueNotNumeric", resourceCulture);
             }
@@ -107,7 +107,7 @@ namespace DRAVEVIO.TELNEREX.Model.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Value must be between {0} and {1}.
         /// </summary>
-        internal static string text_valueRangeFormat {
+        public static string text_valueRangeFormat {
             get {
                 return ResourceManager.GetString("text_valueRangeFormat", resourceCulture);
             }
@@ -116,7 +116,7 @@ namespace DRAVEVIO.TELNEREX.Model.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Value must be a multiple of {0}.
         /// </summary>
-        internal static string text_valueStepFormat {
+        public static string text_valueStepFormat {
             get {
                 return ResourceManager.GetString("text_valueStepFormat", resourceCulture);
             }

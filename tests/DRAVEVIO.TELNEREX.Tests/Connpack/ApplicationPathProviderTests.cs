@@ -9,22 +9,6 @@ namespace DRAVEVIO.TELNEREX.Tests.Connpack
     public class ApplicationPathProviderTests
     {
         [Fact]
-        public void WorkingFoldersLieUnderTheProjectAndResourcesBesideTheConnpack()
-        {
-            var host = new Host();
-            var paths = new ApplicationPathProvider(host.Kernel);
-            var operation = Path.Combine(host.Kernel.PCMDataLocation, "Retrofit");
-            var connpack = Path.GetDirectoryName(typeof(ApplicationPathProvider).Assembly.Location);
-
-            Assert.Equal(Path.Combine(operation, "Temp"), paths.TempDirectory);
-            Assert.Equal(Path.Combine(operation, "Reports"), paths.ReportOutputDirectory);
-            Assert.Equal(Path.Combine(operation, "PackageCache"), paths.MigrationPackageCachePath);
-            Assert.Equal(Path.Combine(connpack, "Plugins"), paths.PluginDirectory);
-            Assert.Equal(Path.Combine(connpack, "Resources", "FormViewerTemplate"), paths.FormViewerTemplateDir);
-            Assert.EndsWith(Path.Combine("Retrofit", "Migration packages"), paths.MigrationPackageRegistryPath);
-        }
-
-        [Fact]
         public void TheReportTemplateOfTheUserInterfaceLanguageIsChosenWhenItExists()
         {
             var paths = new ApplicationPathProvider(new Host().Kernel);

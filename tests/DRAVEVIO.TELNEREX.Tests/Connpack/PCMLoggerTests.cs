@@ -27,15 +27,13 @@ namespace DRAVEVIO.TELNEREX.Tests.Connpack
             Assert.DoesNotContain(PCMToolException.Reported, e => e.Message == text);
         }
 
-        [Theory]
-        [InlineData(LogLevel.Warning)]
-        [InlineData(LogLevel.Error)]
-        public void WarningsAndErrorsBecomeHostErrorsAfterTheDetailsOfTheirException(LogLevel level)
+        [Fact]
+        public void ErrorsBecomeHostErrorsAfterTheDetailsOfTheirException()
         {
             var text = Guid.NewGuid().ToString();
             var cause = new InvalidOperationException("cause");
 
-            new PCMLogger { StructureObjectName = "Retrofit 1" }.Log(level, text, cause);
+            new PCMLogger { StructureObjectName = "Retrofit 1" }.Log(LogLevel.Error, text, cause);
 
             Assert.Single(PCMToolException.Reported, e => e.Message == text);
             var details = Assert.Single(PCMToolMessage.Log, m => m.Message.StartsWith(text));

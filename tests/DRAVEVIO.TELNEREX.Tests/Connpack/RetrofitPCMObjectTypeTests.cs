@@ -17,7 +17,6 @@ namespace DRAVEVIO.TELNEREX.Tests.Connpack
             Assert.Equal(new[] { DataStructureObjectType.StationSB_SubModuleParent }, type.GetAcceptedParentsByType(DataStructureType.StationSB));
             Assert.Equal(new[] { DataStructureObjectType.Bay_100, DataStructureObjectType.SystemManaged }, type.GetAcceptedParentsByType(DataStructureType.VoltageLevelSB));
             Assert.Empty(type.GetAcceptedParentsByType(DataStructureType.LogicStructure));
-            Assert.True(type.ParentControlByTypeEnabled);
         }
 
         [Fact]

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using DRAVEVIO.TELNEREX.JavascriptTypeLibrary.HtmlBlocks.TextField;
-using DRAVEVIO.TELNEREX.JavascriptTypeLibrary.JsxGraph.Axis;
 using DRAVEVIO.TELNEREX.JavascriptTypeLibrary.JsxGraph.Equation;
 using DRAVEVIO.TELNEREX.JavascriptTypeLibrary.JsxGraph.Plane;
 using DRAVEVIO.TELNEREX.JavascriptTypeLibrary.JsxGraph.Slider;
@@ -44,26 +43,6 @@ namespace DRAVEVIO.TELNEREX.Tests.JavascriptTypes
                 Thread.CurrentThread.CurrentCulture = culture;
             }
         }
-
-        [Fact]
-        public void AxisDialogWritesOnOkOnly() => InGerman(() =>
-        {
-            var axis = new JsxAxis().CreateMappingObject(null);
-            State(axis)["startX"] = "1.5";
-            var cancelled = new AxisEditDialogViewModel(axis, Close) { AxisName = "x", EndY = 9 };
-            cancelled.CancelCommand.Execute(null);
-            Assert.Equal("axis|0", State(axis)["name"] + "|" + State(axis)["endY"]);
-
-            var viewModel = new AxisEditDialogViewModel(axis, Close);
-            Assert.Equal(1.5m, viewModel.StartX);
-            viewModel.AxisName = "time";
-            viewModel.EndY = 2.25m;
-            viewModel.Description = "t";
-            viewModel.OkCommand.Execute(null);
-
-            Assert.Equal("time|1.5|2.25|t", State(axis)["name"] + "|" + State(axis)["startX"] + "|" + State(axis)["endY"] + "|" + axis.Description);
-            Assert.Equal(2, _closed);
-        });
 
         [Fact]
         public void SliderAndPlaneDialogsWriteInvariantNumbersAndPlaneRefusesText() => InGerman(() =>

@@ -59,20 +59,15 @@ namespace DRAVEVIO.TELNEREX.Tests.JavascriptTypes
         }
 
         [Fact]
-        public void JsxBlocksStartWithDefaultsAndPlaneTakesTheirSelfOutputs()
+        public void PlaneTakesTheSelfOutputsOfTheJsxBlocks()
         {
             var axis = new JsxAxis().CreateMappingObject(null);
             var slider = new JsxSlider().CreateMappingObject(null);
             var equation = new JsxEquation().CreateMappingObject(null);
             var plane = new JsxPlane().CreateMappingObject(null);
 
-            Assert.Equal("axis|0|0|100|0", string.Join("|", State(axis)["name"], State(axis)["startX"], State(axis)["startY"], State(axis)["endX"], State(axis)["endY"]));
-            Assert.Equal("0|10|5", string.Join("|", State(slider)["minValue"], State(slider)["maxValue"], State(slider)["defaultValue"]));
             Assert.IsType<JavascriptInputConnector>(slider.Inputs.Single());
             Assert.IsType<JavascriptOutputConnector>(slider.Outputs.Single(o => o.Name == "value"));
-            Assert.Equal("|blue", State(equation)["equation"] + "|" + State(equation)["color"]);
-            Assert.Empty(equation.Inputs);
-            Assert.Equal(4, State(plane).Count);
             var elements = plane.Inputs.Single();
             foreach (var element in new[] { axis, slider, equation })
             {

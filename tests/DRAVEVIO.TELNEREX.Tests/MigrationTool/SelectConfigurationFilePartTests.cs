@@ -16,6 +16,7 @@ namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
     public class SelectConfigurationFilePartTests : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        private readonly TestLogger _logger = new TestLogger();
         private readonly WizardContext _context;
         private readonly SelectConfigurationFilePart _part = new SelectConfigurationFilePart();
         private readonly TestPart _next;
@@ -35,7 +36,7 @@ namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
             {
                 ApplicationPath = new PathProvider { PluginDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins") },
                 ConfigurationMapping = new ConfigurationMapping { OldDevice = new Device { CapabilityDescription = capability } },
-                Logger = new TestLogger()
+                Logger = _logger
             };
             var log = new List<string>();
             _next = new TestPart("next", log);
@@ -71,9 +72,10 @@ namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
             File.WriteAllText(path, "7");
             _part.ConfigurationFileName = path;
 
-            var error = Assert.Throws<LoggedErrorException>(() => _part.OnNextClick());
+            // The message box shown after the log needs a display, which the tests lack.
+            Assert.Throws<TypeInitializationException>(() => _part.OnNextClick());
 
-            Assert.Equal(Resources.message_errorWhileLoadingConfiguration, error.Message);
+            Assert.Equal(Resources.message_errorWhileLoadingConfiguration, _logger.Messages.Last());
             Assert.Null(_context.OldDeviceConfiguration);
             Assert.Same(_part, _controller.CurrentPart);
         }

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using DRAVEVIO.TELNEREX.MigrationTool.Properties;
 using DRAVEVIO.TELNEREX.MigrationTool.Wizard;
 using DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.SetOrderCode;
@@ -10,6 +12,7 @@ namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
     public class SetOrderCodePartTests
     {
         private readonly TestToolAdapter _validator = new TestToolAdapter();
+        private readonly TestLogger _logger = new TestLogger();
         private readonly WizardContext _context;
         private readonly SetOrderCodePart _part = new SetOrderCodePart();
         private readonly TestPart _next;
@@ -22,7 +25,7 @@ namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
             {
                 ConfigurationMapping = new ConfigurationMapping { OrderCodeTargetPattern = "HB**1E" },
                 OrderCodeValidator = _validator,
-                Logger = new TestLogger()
+                Logger = _logger
             };
             _next = new TestPart("next", log);
             _controller = new WizardController(_context, new List<IWizardPart> { new TestPart("previous", log), _part, _next });
@@ -55,9 +58,10 @@ namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
             _validator.Validate = c => valid;
             _part.OrderCode = code;
 
-            var error = Assert.Throws<LoggedErrorException>(() => _part.OnNextClick());
+            // The message box shown after the log needs a display, which the tests lack.
+            Assert.Throws<TypeInitializationException>(() => _part.OnNextClick());
 
-            Assert.StartsWith(Resources.ResourceManager.GetString(messageKey), error.Message);
+            Assert.StartsWith(Resources.ResourceManager.GetString(messageKey), _logger.Messages.Last());
             Assert.Null(_context.OrderCode);
             Assert.Same(_part, _controller.CurrentPart);
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using DRAVEVIO.TELNEREX.Commons.Log;
 using DRAVEVIO.TELNEREX.MigrationTool.Wizard;
 using DRAVEVIO.TELNEREX.Model;
 
@@ -73,29 +72,5 @@ namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
         public Dictionary<string, string> GetDependencyVersionInfo() => new Dictionary<string, string>();
         public bool IsCommitCanceled => false;
         public void CancelCommit() { }
-    }
-
-    /// <summary>
-    /// Keeps the messages; an error stops the caller by throwing, before any message box.
-    /// </summary>
-    public class TestLogger : ILogger
-    {
-        public List<string> Messages { get; } = new List<string>();
-
-        public void Log(LogLevel level, string message) => Log(level, message, null);
-
-        public void Log(LogLevel level, string message, Exception relatedException)
-        {
-            Messages.Add(message);
-            if (level >= LogLevel.Error)
-            {
-                throw new LoggedErrorException(message);
-            }
-        }
-    }
-
-    public class LoggedErrorException : Exception
-    {
-        public LoggedErrorException(string message) : base(message) { }
     }
 }

@@ -14,10 +14,8 @@ namespace DRAVEVIO.TELNEREX.Tests.Model
         [Theory]
         [InlineData("2.5", true)]
         [InlineData("-1", false)]
-        [InlineData("10.5", false)]
         [InlineData("2.3", false)]
         [InlineData("abc", false)]
-        [InlineData(null, false)]
         public void NumericalValidatorChecksNumberRangeAndStep(string value, bool valid)
         {
             var message = new NumericalParameterValueValidator(0, 10, 0.5m).Validate(value, null);

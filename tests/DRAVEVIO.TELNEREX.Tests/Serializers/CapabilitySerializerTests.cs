@@ -3,7 +3,6 @@ using System.Linq;
 using DRAVEVIO.TELNEREX.Commons.Configurability;
 using DRAVEVIO.TELNEREX.Commons.Configurability.Capability;
 using DRAVEVIO.TELNEREX.Model.Configurability.Capability;
-using DRAVEVIO.TELNEREX.Tests.Commons;
 using Xunit;
 
 namespace DRAVEVIO.TELNEREX.Tests.Serializers

@@ -6,7 +6,6 @@ using DRAVEVIO.TELNEREX.Commons.Configurability;
 using DRAVEVIO.TELNEREX.Commons.Configurability.Configuration;
 using DRAVEVIO.TELNEREX.Model.Configurability.Capability;
 using DRAVEVIO.TELNEREX.Model.Configurability.Configuration;
-using DRAVEVIO.TELNEREX.Tests.Commons;
 using Xunit;
 
 namespace DRAVEVIO.TELNEREX.Tests.Serializers

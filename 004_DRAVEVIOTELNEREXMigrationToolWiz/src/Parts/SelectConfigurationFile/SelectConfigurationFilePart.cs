@@ -20,16 +20,15 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.SelectConfigurationFile
         private const string RDB_FILE_EXTENSION = "rdb";
 
         /// <summary>
-        /// Kept so the chosen file stays shown when the buttons refresh; held as object so the
-        /// part also loads where WPF is absent.
+        /// Kept so the chosen file stays shown when the buttons refresh.
         /// </summary>
-        private object _selectConfigurationFileControl;
+        private SelectConfigurationFileControl _selectConfigurationFileControl;
         private string _configurationFileName;
         private RelayCommand _browseConfigurationFileCommand;
 
         public override Control StepControl
         {
-            get { return (Control)(_selectConfigurationFileControl ?? (_selectConfigurationFileControl = new SelectConfigurationFileControl { DataContext = this })); }
+            get { return _selectConfigurationFileControl ?? (_selectConfigurationFileControl = new SelectConfigurationFileControl { DataContext = this }); }
         }
 
         /// <summary>

@@ -14,15 +14,14 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.SetOrderCode
     public class SetOrderCodePart : SingleStepWizardPartBase
     {
         /// <summary>
-        /// The control is kept so typing is not interrupted when the buttons refresh; it is held
-        /// as object so the part also loads where WPF is absent.
+        /// The control is kept so typing is not interrupted when the buttons refresh.
         /// </summary>
-        private object _setOrderCodeControl;
+        private SetOrderCodeControl _setOrderCodeControl;
         private string _orderCode;
 
         public override Control StepControl
         {
-            get { return (Control)(_setOrderCodeControl ?? (_setOrderCodeControl = new SetOrderCodeControl { DataContext = this })); }
+            get { return _setOrderCodeControl ?? (_setOrderCodeControl = new SetOrderCodeControl { DataContext = this }); }
         }
 
         /// <summary>

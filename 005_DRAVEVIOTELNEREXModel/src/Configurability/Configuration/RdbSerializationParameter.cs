@@ -11,8 +11,7 @@ namespace DRAVEVIO.TELNEREX.Model.Configurability.Configuration
         public RdbValueType RdbValueType { get; set; }
 
         /// <summary>
-        /// Gets the line prefix of the values to read: "PRESENT." or "NEW.". (The code names no
-        /// prefixes; these are the plainest reading of the value type names.)
+        /// Gets the line prefix of the values to read: "PRESENT." or "NEW.".
         /// </summary>
         /// <returns>The line prefix.</returns>
         public string GetRdbValueTypeIdentifier()

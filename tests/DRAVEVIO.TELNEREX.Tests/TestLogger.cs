@@ -1,4 +1,4 @@
-namespace DRAVEVIO.TELNEREX.Tests.Commons
+namespace DRAVEVIO.TELNEREX.Tests
 {
     using System;
     using System.Collections.Generic;
