@@ -62,7 +62,7 @@ namespace DRAVEVIO.TELNEREX.Model.Properties {
         /// <summary>
         ///   Looks up a localized string similar to A form shown to the user during the migration. Its outputs are the values its data flow gives the form's output connectors.
         /// </summary>
-        internal static string text_formTypeDescription {
+        public static string text_formTypeDescription {
             get {
                 return ResourceManager.GetString("text_formTypeDescription", resourceCulture);
             }
@@ -71,7 +71,7 @@ namespace DRAVEVIO.TELNEREX.Model.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Form.
         /// </summary>
-        internal static string text_formTypeName {
+        public static string text_formTypeName {
             get {
                 return ResourceManager.GetString("text_formTypeName", resourceCulture);
             }
