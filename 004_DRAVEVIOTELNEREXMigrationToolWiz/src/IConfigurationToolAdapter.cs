@@ -20,7 +20,7 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard
         /// <summary>
         /// Called when the user cancels the wizard
         /// </summary>
-        /// <param name="success">True if finished successfully, that is, not cancelled</param>
+        /// <param name="success">True once the commit has succeeded, however the wizard is then left</param>
         /// <param name="wizardContext">The wizard context.</param>
         void OnWizardStopping(bool success, WizardContext wizardContext);
 

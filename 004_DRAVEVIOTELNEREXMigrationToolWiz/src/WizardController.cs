@@ -43,7 +43,8 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard
         }
 
         /// <summary>
-        /// Raised when the wizard finishes (true) or is cancelled or stopped by an error (false).
+        /// Raised when the wizard stops: true once the commit has succeeded, also if it is then
+        /// cancelled, false when it is cancelled or stopped by an error before.
         /// Handlers may block until their workers have stopped.
         /// </summary>
         public event WizardStoppingEventHandler OnWizardStopping;

@@ -269,7 +269,7 @@ namespace DRAVEVIO.TELNEREX.RetrofitConnpack
         }
 
         /// <summary>
-        /// Removes the new IED when the wizard was cancelled.
+        /// Removes the new IED when the wizard stops before the commit has succeeded.
         /// </summary>
         public void OnWizardStopping(bool success, WizardContext wizardContext)
         {

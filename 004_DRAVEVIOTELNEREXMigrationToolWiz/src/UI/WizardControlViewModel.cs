@@ -335,11 +335,11 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.UI
         }
 
         /// <summary>
-        /// Success is cleared before stopping so that stop handlers see the run as cancelled.
+        /// Success is left as it is, so stop handlers see the run as cancelled until the commit
+        /// has succeeded, and a committed IED is kept.
         /// </summary>
         private void ExecuteCloseCommand()
         {
-            this._wizardController.WizardContext.Success = false;
             this._wizardController.StopMigration();
         }
 

@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
 using DRAVEVIO.PCM.Data.EnumTypes;
 using DRAVEVIO.PCM.PCMInterfaces;
 using DRAVEVIO.PCM.Stub;
 using DRAVEVIO.TELNEREX.MigrationTool.Wizard;
+using DRAVEVIO.TELNEREX.MigrationTool.Wizard.UI;
 using DRAVEVIO.TELNEREX.Model;
 using DRAVEVIO.TELNEREX.Model.Configurability.Capability;
 using DRAVEVIO.TELNEREX.RetrofitConnpack;
@@ -59,6 +62,17 @@ namespace DRAVEVIO.TELNEREX.Tests.Connpack
             const string tiger = "DRAVEVIO.TELNEREX.RetrofitConnpack.TigerSupport.dll";
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, tiger), Path.Combine(part, tiger));
             return folder;
+        }
+
+        /// <summary>
+        /// The wizard window's view model over the controller, made without its constructor, whose
+        /// WPF footer cannot load here.
+        /// </summary>
+        public static WizardControlViewModel Window(WizardController controller)
+        {
+            var window = (WizardControlViewModel)FormatterServices.GetUninitializedObject(typeof(WizardControlViewModel));
+            typeof(WizardControlViewModel).GetField("_wizardController", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(window, controller);
+            return window;
         }
     }
 

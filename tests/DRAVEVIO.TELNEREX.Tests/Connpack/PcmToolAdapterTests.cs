@@ -1,13 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using DRAVEVIO.PCM.Stub;
 using DRAVEVIO.TELNEREX.MigrationTool.Wizard;
+using DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.CommitConfiguration;
+using DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.MigrateConfiguration;
 using DRAVEVIO.TELNEREX.Model;
 using DRAVEVIO.TELNEREX.Model.Configurability.Capability;
 using DRAVEVIO.TELNEREX.Model.Configurability.Configuration;
 using DRAVEVIO.TELNEREX.Model.Mapping;
 using DRAVEVIO.TELNEREX.RetrofitConnpack;
+using DRAVEVIO.TELNEREX.Tests.MigrationTool;
 using Xunit;
 
 namespace DRAVEVIO.TELNEREX.Tests.Connpack
@@ -107,6 +111,49 @@ namespace DRAVEVIO.TELNEREX.Tests.Connpack
             Assert.StartsWith("The ACT tool was not found.", warning);
             Assert.Contains("PHLPTOC1.OPERATE -> CBXCBR1.OPERATE", warning);
             Assert.Empty(_adapter.GetEnabledFunctions());
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void CancelOnTheCommitStepRemovesTheNewIedOnlyUntilTheCommitHasFinished(bool committed)
+        {
+            _context.ToolAdapter = _adapter;
+            _context.Logger = new PCMLogger();
+            var controller = new WizardController(_context, new List<IWizardPart> { new CommitConfigurationPart() });
+            _adapter.OnMappingPackageSelected(_package);
+
+            // The step's WPF progress step cannot load here: the commit runs as its worker runs it,
+            // and the success is set as AfterCommit sets it after its WPF message list.
+            Assert.ThrowsAny<TypeLoadException>(() => controller.ShowNextPart());
+            if (committed)
+            {
+                _adapter.CommitMigratedConfiguration(_context, new ProgressRecorder());
+                _context.Success = true;
+            }
+            Host.Window(controller).CloseCommand.Execute(null);
+
+            Assert.Equal(committed, _host.Bay.GetAllNodesOnObject().Any(n => n.PCMObjectType.Name == "REF615"));
+        }
+
+        [Fact]
+        public void AfterAFailingMigrationTheWizardCanBeCancelledAndRemovesTheNewIed()
+        {
+            _context.ToolAdapter = _adapter;
+            _context.Logger = new TestLogger();
+            _context.ConfigurationMapping = _package;
+            var part = new MigrateConfigurationPart();
+            var controller = new WizardController(_context, new List<IWizardPart> { part });
+            _adapter.OnMappingPackageSelected(_package);
+
+            // The preparation's WPF progress step cannot load here; the migration it continues with
+            // fails, the package having no evaluation strategy, and the test logger stops it at the log.
+            Assert.ThrowsAny<TypeLoadException>(() => controller.ShowNextPart());
+            var error = Assert.Throws<TargetInvocationException>(() => typeof(MigrateConfigurationPart).GetMethod("ExecuteMigration", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(part, null));
+            Assert.IsType<LoggedErrorException>(error.InnerException);
+            Host.Window(controller).CloseCommand.Execute(null);
+
+            Assert.Equal(new[] { "Feeder 1" }, _host.Bay.GetAllNodesOnObject().Select(n => n.Caption));
         }
     }
 }

@@ -45,7 +45,7 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.MigrateConfiguration
             base.OnEnteredAsNext();
 
             // All buttons stay disabled while preparation and evaluation run; they are enabled
-            // again only when a form is shown.
+            // again when a form is shown, and Cancel alone after an error.
             CanClickNext = false;
             CanClickPrevious = false;
             CanClickCancel = false;
@@ -88,9 +88,10 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.MigrateConfiguration
                 }
                 catch (Exception e)
                 {
-                    // On failure the migration does not continue, and the buttons stay disabled.
+                    // On failure the migration does not continue; only Cancel is enabled again.
                     WizardController.InvokeInUIThread(() =>
                     {
+                        CanClickCancel = true;
                         var caption = Resources.dlg_captionPreparingMigration;
 
                         string message;
@@ -152,6 +153,7 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.MigrateConfiguration
             }
             catch (Exception e)
             {
+                CanClickCancel = true;
                 Logger.Log(LogLevel.Error, Resources.message_errorMigratingConfiguration, e);
                 MessageBox.Show(Resources.message_errorMigratingConfiguration,
                                 Resources.dlg_captionExecutingMigration,
