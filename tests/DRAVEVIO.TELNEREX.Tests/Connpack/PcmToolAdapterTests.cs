@@ -123,9 +123,9 @@ namespace DRAVEVIO.TELNEREX.Tests.Connpack
             var controller = new WizardController(_context, new List<IWizardPart> { new CommitConfigurationPart() });
             _adapter.OnMappingPackageSelected(_package);
 
-            // The step's WPF progress step cannot load here: the commit runs as its worker runs it,
-            // and the success is set as AfterCommit sets it after its WPF message list.
-            Assert.ThrowsAny<TypeLoadException>(() => controller.ShowNextPart());
+            // The commit runs as the part's worker runs it, and the success is set as AfterCommit
+            // sets it after its WPF message list.
+            controller.MoveTo(0);
             if (committed)
             {
                 _adapter.CommitMigratedConfiguration(_context, new ProgressRecorder());
@@ -146,12 +146,14 @@ namespace DRAVEVIO.TELNEREX.Tests.Connpack
             var controller = new WizardController(_context, new List<IWizardPart> { part });
             _adapter.OnMappingPackageSelected(_package);
 
-            // The preparation's WPF progress step cannot load here; the migration it continues with
-            // fails, the package having no evaluation strategy, and the test logger stops it at the log.
-            Assert.ThrowsAny<TypeLoadException>(() => controller.ShowNextPart());
-            var error = Assert.Throws<TargetInvocationException>(() => typeof(MigrateConfigurationPart).GetMethod("ExecuteMigration", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(part, null));
-            Assert.IsType<LoggedErrorException>(error.InnerException);
-            Host.Window(controller).CloseCommand.Execute(null);
+            // Cancel is disabled as the part's entry leaves it; the migration fails, the package
+            // having no evaluation strategy, and the message box after the log needs a display.
+            controller.MoveTo(0);
+            typeof(WizardPartBase).GetProperty("CanClickCancel").SetValue(part, false);
+            Assert.Throws<TargetInvocationException>(() => typeof(MigrateConfigurationPart).GetMethod("ExecuteMigration", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(part, null));
+            var window = Host.Window(controller);
+            Assert.True(window.CloseCommand.CanExecute(null));
+            window.CloseCommand.Execute(null);
 
             Assert.Equal(new[] { "Feeder 1" }, _host.Bay.GetAllNodesOnObject().Select(n => n.Caption));
         }

@@ -85,11 +85,11 @@ namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
 
         /// <summary>
         /// Moves the wizard to the part and runs the migration its preparation would continue
-        /// with; the preparation shows a progress step on a thread of its own.
+        /// with.
         /// </summary>
         private void EnterAndMigrate()
         {
-            typeof(WizardController).GetMethod("SetCurrentPart", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_controller, new object[] { 1 });
+            _controller.MoveTo(1);
             typeof(MigrateConfigurationPart).GetMethod("ExecuteMigration", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_part, null);
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Reflection;
 using DRAVEVIO.TELNEREX.MigrationTool.Wizard;
 using DRAVEVIO.TELNEREX.Model;
 
@@ -72,5 +73,14 @@ namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
         public Dictionary<string, string> GetDependencyVersionInfo() => new Dictionary<string, string>();
         public bool IsCommitCanceled => false;
         public void CancelCommit() { }
+    }
+
+    /// <summary>
+    /// Moves the wizard to a part without running the part's entry, whose progress step is WPF.
+    /// </summary>
+    public static class WizardControllerMoves
+    {
+        public static void MoveTo(this WizardController controller, int partIndex) =>
+            typeof(WizardController).GetMethod("SetCurrentPart", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(controller, new object[] { partIndex });
     }
 }
