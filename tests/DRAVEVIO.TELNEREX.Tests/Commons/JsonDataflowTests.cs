@@ -1,7 +1,9 @@
 namespace DRAVEVIO.TELNEREX.Tests.Commons
 {
+    using System.Collections.Generic;
     using System.Linq;
     using DRAVEVIO.TELNEREX.Commons.Mapping;
+    using DRAVEVIO.TELNEREX.JavascriptTypeLibrary.JsxGraph.Slider;
     using Newtonsoft.Json.Linq;
     using Xunit;
     using MappingImpl = DRAVEVIO.TELNEREX.Model.Mapping.Impl.Mapping;
@@ -27,6 +29,20 @@ namespace DRAVEVIO.TELNEREX.Tests.Commons
 
             serializer.DeserializeOutputValues(dataFlow, "[{\"id\":\"" + probe.Id + "\",\"value\":\"42\"}]");
             Assert.Equal("42", probe.State);
+        }
+
+        [Fact]
+        public void DataFlowJsonCarriesTheSettingsOfAJsxBlock()
+        {
+            var dataFlow = new MappingImpl(null);
+            var slider = new JsxSlider().CreateMappingObject(dataFlow);
+            dataFlow.MappingObjects.Add(slider);
+            ((IDictionary<string, string>)slider.State)["defaultValue"] = "2.5";
+
+            var json = JObject.Parse(new JsonDataflowSerializer().Serialize(dataFlow));
+
+            var settings = (JObject)json["dataFlowObjects"].Single()["settings"];
+            Assert.Equal("0|10|2.5|0|5|10|5", string.Join("|", new[] { "minValue", "maxValue", "defaultValue", "startX", "startY", "endX", "endY" }.Select(k => (string)settings[k])));
         }
     }
 }
