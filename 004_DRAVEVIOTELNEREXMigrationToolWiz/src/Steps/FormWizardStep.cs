@@ -91,13 +91,14 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Steps
         }
 
         /// <summary>
-        /// Fills the template with the form's folder, its data flow as JSON and its HTML, and
-        /// writes the page to the temporary folder.
+        /// Fills the template with its own folder (for the scripts beside it), the form's folder,
+        /// its data flow as JSON and its HTML, and writes the page to the temporary folder.
         /// </summary>
         private string WritePage()
         {
             var template = File.ReadAllText(Path.Combine(_applicationPath.FormViewerTemplateDir, TEMPLATE_FILE_NAME));
-            var page = template.Replace("[FORM_BASE]", Form.BaseUri != null ? Form.BaseUri.AbsoluteUri.TrimEnd('/') + "/" : string.Empty)
+            var page = template.Replace("[FORM_VIEWER_DIR]", new Uri(Path.GetFullPath(_applicationPath.FormViewerTemplateDir)).AbsoluteUri.TrimEnd('/'))
+                               .Replace("[FORM_BASE]", Form.BaseUri != null ? Form.BaseUri.AbsoluteUri.TrimEnd('/') + "/" : string.Empty)
                                .Replace("[DATA_FLOW]", _dataFlowSerializer.Serialize(Form.DataFlow))
                                .Replace("[FORM_HTML]", Form.Html);
             _pagePath = Path.Combine(_applicationPath.TempDirectory, Guid.NewGuid() + ".htm");
