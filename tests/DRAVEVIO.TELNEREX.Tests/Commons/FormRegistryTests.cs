@@ -3,6 +3,7 @@ namespace DRAVEVIO.TELNEREX.Tests.Commons
     using System;
     using System.IO;
     using System.Linq;
+    using DRAVEVIO.TELNEREX.Commons.DeviceRegistry;
     using DRAVEVIO.TELNEREX.Commons.Forms;
     using DRAVEVIO.TELNEREX.Commons.Mapping.TypeRegistry;
     using DRAVEVIO.TELNEREX.Model;
@@ -40,6 +41,16 @@ namespace DRAVEVIO.TELNEREX.Tests.Commons
             Assert.Empty(registry.GetAll());
             var error = Assert.Throws<InvalidOperationException>(() => registry.Update(stored));
             Assert.Equal("For-update form \"Renamed\" with GUID = \"" + stored.Id + "\" does not exist", error.Message);
+        }
+        [Fact]
+        public void ARefusedSaveOfANewDeviceLeavesTheDeviceRegistryListable()
+        {
+            var directory = Sample.TempDirectory();
+            var registry = new DefaultDeviceRegistryFactory(new Uri(Path.Combine(directory, "default.png")), null, new TestLogger()).Create(new Uri(Path.Combine(directory, "devices")));
+
+            Assert.Throws<ArgumentNullException>(() => registry.Save(new Device { Name = "No capability", Type = DeviceType.New }));
+
+            Assert.Empty(registry.GetByType(DeviceType.New));
         }
     }
 }
