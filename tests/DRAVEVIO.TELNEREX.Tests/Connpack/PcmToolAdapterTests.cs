@@ -150,7 +150,7 @@ namespace DRAVEVIO.TELNEREX.Tests.Connpack
             // having no evaluation strategy, and the message box after the log needs a display.
             controller.MoveTo(0);
             typeof(WizardPartBase).GetProperty("CanClickCancel").SetValue(part, false);
-            Assert.Throws<TargetInvocationException>(() => typeof(MigrateConfigurationPart).GetMethod("ExecuteMigration", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(part, null));
+            Assert.Throws<TargetInvocationException>(() => part.ExecuteMigration());
             var window = Host.Window(controller);
             Assert.True(window.CloseCommand.CanExecute(null));
             window.CloseCommand.Execute(null);

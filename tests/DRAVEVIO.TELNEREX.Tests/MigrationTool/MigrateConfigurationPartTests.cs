@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Cydevik.IceGraph.Core.DataModel;
 using Cydevik.IceGraph.Default.DataModel.Impl;
 using DRAVEVIO.TELNEREX.Commons.Evaluation;
@@ -90,7 +89,7 @@ namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
         private void EnterAndMigrate()
         {
             _controller.MoveTo(1);
-            typeof(MigrateConfigurationPart).GetMethod("ExecuteMigration", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_part, null);
+            _part.ExecuteMigration();
         }
 
         /// <summary>

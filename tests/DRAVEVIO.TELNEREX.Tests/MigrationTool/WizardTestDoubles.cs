@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using DRAVEVIO.TELNEREX.MigrationTool.Wizard;
+using DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.MigrateConfiguration;
 using DRAVEVIO.TELNEREX.Model;
 
 namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
@@ -76,11 +77,15 @@ namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
     }
 
     /// <summary>
-    /// Moves the wizard to a part without running the part's entry, whose progress step is WPF.
+    /// Moves the wizard to a part without running the part's entry, whose progress step is WPF,
+    /// and runs the migration that entry would continue with.
     /// </summary>
     public static class WizardControllerMoves
     {
         public static void MoveTo(this WizardController controller, int partIndex) =>
             typeof(WizardController).GetMethod("SetCurrentPart", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(controller, new object[] { partIndex });
+
+        public static void ExecuteMigration(this MigrateConfigurationPart part) =>
+            typeof(MigrateConfigurationPart).GetMethod("ExecuteMigration", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(part, null);
     }
 }
