@@ -183,8 +183,13 @@ namespace DRAVEVIO.TELNEREX.Commons.Evaluation
 
             Action continueAction = () => { };
 
-            // When nothing has been evaluated, rewinding does nothing.
-            if (current == null) return;
+            // When nothing is left to rewind, no object is current any more, so the caller sees
+            // that the start was reached.
+            if (current == null)
+            {
+                CurrentObject = null;
+                return;
+            }
 
             // The object that meets the stop condition is still devaluated; rewinding stops after
             // it.

@@ -137,5 +137,17 @@ namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
             Enter("off");
             Assert.Equal(new[] { "7", "8", "off" }, MigratedValues);
         }
+
+        [Fact]
+        public void BackFromAFormEvaluatedFirstShowsThePreviousPart()
+        {
+            // The first form, which has no inputs, is listed before the old parameter.
+            _context.ConfigurationMapping.Mapping.MappingObjects.Move(2, 0);
+            EnterAndMigrate();
+            Assert.Same(_first, ShownForm);
+
+            _part.OnPreviousClick();
+            Assert.Same(_orderCode, _controller.CurrentPart);
+        }
     }
 }
