@@ -233,6 +233,7 @@ namespace DRAVEVIO.TELNEREX.RetrofitConnpack.TigerSupport
                 // Blocks until OnPreconfigurationComplete sets the handle; if the dispatcher never
                 // raises PreconfigurationCompleted, this call never returns.
                 _preConfigurationWaitHandle.WaitOne();
+                _preConfigurationWaitHandle.Dispose();
             }
 
             // Finally add some final progress here to make progress bar move for visual feedback.

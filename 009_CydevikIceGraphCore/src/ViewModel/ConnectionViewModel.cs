@@ -109,7 +109,7 @@ namespace Cydevik.IceGraph.Core.ViewModel
 
             var conn = new ConnectionDisposedEvent<T>(this);
             MessengerInstance.Send(conn, _messagingToken);
-            MessengerInstance.Unregister<AllNodesLoadedMessage>(this, _messagingToken, m => RegisterConnectorHotspotHandlers());
+            MessengerInstance.Unregister<AllNodesLoadedMessage>(this, _messagingToken);
             // The lookup is static, so a view model that is never disposed stays reachable from
             // it.
             _lookup.Remove(Model);

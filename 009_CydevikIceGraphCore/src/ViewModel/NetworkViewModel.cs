@@ -87,6 +87,8 @@ namespace Cydevik.IceGraph.Core.ViewModel
         {
             List<NodeViewModel<TU>> nodes = Nodes.ToList();
             foreach (NodeViewModel<TU> node in nodes) node.Dispose();
+            if (_model != null) _model.GraphObjects.CollectionChanged -= GraphObjects_CollectionChanged;
+            MessengerInstance.Unregister(this);
         }
         #endregion
 
@@ -451,11 +453,11 @@ namespace Cydevik.IceGraph.Core.ViewModel
         {
             int gridSize = SnapGridSize;
 
-            double snapX = node.X % gridSize;
-            double snapY = node.Y % gridSize;
+            // % keeps the sign of a negative coordinate, so the remainder is moved into
+            // [0, gridSize) first; a negative coordinate then rounds like a positive one.
+            double snapX = (node.X % gridSize + gridSize) % gridSize;
+            double snapY = (node.Y % gridSize + gridSize) % gridSize;
 
-            // For negative coordinates, % returns a negative remainder, so this branch always
-            // applies and moves the value toward zero.
             if (snapX <= gridSize / 2d) snapX *= -1;
             else snapX = gridSize - snapX;
 
