@@ -223,7 +223,7 @@ namespace DRAVEVIO.TELNEREX.Commons
 					    }
 			            else
 				        {
-				            break;
+				            additionalText += Environment.NewLine + line;
 				        }
 			        }
 				
@@ -260,7 +260,7 @@ namespace DRAVEVIO.TELNEREX.Commons
                     }
                     else
                     {
-                        break;
+                        additionalText += Environment.NewLine + line;
                     }
                 }
 

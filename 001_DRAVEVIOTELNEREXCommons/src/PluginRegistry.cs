@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
@@ -97,6 +98,10 @@ namespace DRAVEVIO.TELNEREX.Commons
                     {
                         logger.Log(LogLevel.Debug, item.Message, item);
                     }
+                }
+                catch (BadImageFormatException ex)
+                {
+                    logger.Log(LogLevel.Debug, ex.Message, ex);
                 }
             }
             {

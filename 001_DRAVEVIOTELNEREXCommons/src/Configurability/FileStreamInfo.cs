@@ -83,10 +83,10 @@ namespace DRAVEVIO.TELNEREX.Commons.Configurability
         {
             // Combines both fields that Equals compares, so equal formats hash alike; for example
             // 13*7+h1 gives 91+h1, then (91+h1)*7+h2. A null FileExtension or FileFormatName
-            // throws NullReferenceException here.
+            // counts as 0.
             int hash = 13;
-            hash = (hash * 7) + this.FileExtension.GetHashCode();
-            hash = (hash * 7) + this.FileFormatName.GetHashCode();
+            hash = (hash * 7) + (this.FileExtension?.GetHashCode() ?? 0);
+            hash = (hash * 7) + (this.FileFormatName?.GetHashCode() ?? 0);
             return hash;
         }
     }

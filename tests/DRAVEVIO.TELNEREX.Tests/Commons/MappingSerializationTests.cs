@@ -13,6 +13,7 @@ namespace DRAVEVIO.TELNEREX.Tests.Commons
     using DRAVEVIO.TELNEREX.Commons.Mapping.TypeRegistry;
     using DRAVEVIO.TELNEREX.Commons.Mapping.TypeResolving;
     using DRAVEVIO.TELNEREX.Model;
+    using DRAVEVIO.TELNEREX.Model.Configurability.Capability;
     using DRAVEVIO.TELNEREX.Model.Mapping;
     using DRAVEVIO.TELNEREX.Model.Mapping.Impl;
     using Xunit;
@@ -44,6 +45,20 @@ namespace DRAVEVIO.TELNEREX.Tests.Commons
         }
 
         [Fact]
+        public void ParameterSharedByBothDevicesResolvesToTheNewDevices()
+        {
+            IMappingObject source, target;
+            var package = Sample.Package(out source, out target);
+            package.BaseUri = new Uri(Sample.TempDirectory());
+            Sample.Parameter(package.NewDevice).Identifier = "P1";
+            var forms = new DefaultFormRegistryFactory(new TestLogger(), Sample.XmlSerializer(new StaticMappingObjectTypeRegistry()));
+
+            var resolver = new DefaultTypeParameterResolver(package, forms);
+
+            Assert.Same(Sample.Parameter(package.NewDevice), resolver.Resolve(typeof(ParameterDescription).FullName, "P1", null));
+        }
+
+        [Fact]
         public void PluginTypesLoadFromAFolderAndTheirObjectsRoundTrip()
         {
             var folder = Sample.TempDirectory();
@@ -71,6 +86,19 @@ namespace DRAVEVIO.TELNEREX.Tests.Commons
             Assert.Equal(probe.Outputs.Single().Id, restored.Outputs.Single().Id);
             element.SetAttributeValue("MappingObjectTypeName", "No.Such.Type");
             Assert.Throws<InvalidOperationException>(() => serializer.DeserializeMappingObject(element, null, null));
+        }
+
+        [Fact]
+        public void PluginTypesLoadBesideANativeDll()
+        {
+            var folder = Sample.TempDirectory();
+            Directory.CreateDirectory(Path.Combine(folder, "Probe"));
+            File.Copy(typeof(ProbeType).Assembly.Location, Path.Combine(folder, "Probe", "Probe.dll"));
+            File.WriteAllBytes(Path.Combine(folder, "Probe", "native.dll"), new byte[] { 0x4D, 0x5A, 0x90, 0x00 });
+
+            var plugins = new PluginMappingObjectTypeRegistry(folder, new TestLogger());
+
+            Assert.Equal("Probe", Assert.Single(plugins.GetMappingObjectTypes()).Name);
         }
 
         [Fact]

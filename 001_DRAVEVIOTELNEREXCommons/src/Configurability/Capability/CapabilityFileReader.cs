@@ -35,6 +35,11 @@ namespace DRAVEVIO.TELNEREX.Commons.Configurability.Capability
 
             var serializer = SerializerManager.GetSerializer(capabilityFileFormat);
 
+            if (serializer == null)
+            {
+                throw new NotSupportedException(string.Format(Properties.Resources.exception_serializerUnsupportedFileExtensionFormat, capabilityFileFormat.FileExtension));
+            }
+
             // Support files can only be asked for by path, so a serializer that needs any non-file
             // support stream is rejected here.
             if (serializer.SupportStreamFormats.Any(f => f.StreamFormatType != StreamFormatType.FileExtension))

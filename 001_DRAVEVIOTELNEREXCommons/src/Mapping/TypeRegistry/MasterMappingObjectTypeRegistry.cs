@@ -25,11 +25,13 @@ namespace DRAVEVIO.TELNEREX.Commons.Mapping.TypeRegistry
 		public void AddRegistry(IMappingObjectTypeRegistry registry)
 		{
 			this._internalMappingObjectTypeRegistries.Add(registry);
+			this._cache = null;
 		}
 
 		public void RemoveRegistry(IMappingObjectTypeRegistry registry)
 		{
 			this._internalMappingObjectTypeRegistries.Remove(registry);
+			this._cache = null;
 		}
 		
 		/// <summary>

@@ -18,7 +18,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Mapping.TypeResolving
 		protected readonly ConfigurationMapping _configurationMapping;
 		protected readonly IFormRegistryFactory _formRegistryFactory;
 		
-		private Dictionary<string, ITypeParameter> _parameterCache;
+		private Dictionary<string, ITypeParameter> _parameterCache = new Dictionary<string, ITypeParameter>();
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="DefaultTypeParameterResolver"/> class.
@@ -84,11 +84,13 @@ namespace DRAVEVIO.TELNEREX.Commons.Mapping.TypeResolving
 		
 		/// <summary>
 		/// Adds a <see cref="ITypeParameter"/> instance identified by its <c>fullTypeName</c> and <c>id</c> to the cache.
+		/// A later instance with the same key replaces the earlier one, so a parameter both devices share resolves
+		/// to the new device's.
 		/// </summary>
 		/// <param name="typeParameter">The type parameter.</param>
 		private void AddTypeParameter(ITypeParameter typeParameter)
 		{
-			this._parameterCache.Add(typeParameter.GetType().FullName + typeParameter.Id, typeParameter);
+			this._parameterCache[typeParameter.GetType().FullName + typeParameter.Id] = typeParameter;
 		}
 
 		private void LoadParameterDescriptions()

@@ -248,10 +248,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Reporting.Migration
                     XElement td2 = new XElement("td", chkBox);
                     td2.SetAttributeValue("class", "lastCol");
                     XElement tr = new XElement("tr", td1, td2);
-                    // SetAttributeValue replaces any value already set, so only the last class
-                    // assignment remains on the row.
-                    tr.SetAttributeValue("class", "groupRowBorder");
-                    tr.SetAttributeValue("class", "warning");
+                    tr.SetAttributeValue("class", "groupRowBorder warning");
                     tbody.Add(tr);
                 }
             }
@@ -466,12 +463,11 @@ namespace DRAVEVIO.TELNEREX.Commons.Reporting.Migration
                     XElement td2 = new XElement("td", chkBox);
                     td2.SetAttributeValue("class", "lastCol");
                     XElement tr = new XElement("tr", td1, td2);
+                    tr.SetAttributeValue("class", "groupRowBorder");
                     if (isAlternateRow)
                     {
-                        tr.SetAttributeValue("class", "altRow");
+                        tr.SetAttributeValue("class", "groupRowBorder altRow");
                     }
-                    // This assignment replaces the "altRow" class set just above.
-                    tr.SetAttributeValue("class", "groupRowBorder");
                     tbody.Add(tr);
                     isAlternateRow = !isAlternateRow;
                 }
@@ -576,7 +572,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Reporting.Migration
         {
             try
             {
-                RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(KEY_INTERNET_EXPLORER);
+                using RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(KEY_INTERNET_EXPLORER);
                 if (registryKey != null)
                 {
                     var version = new Version(registryKey.GetValue("Version").ToString());

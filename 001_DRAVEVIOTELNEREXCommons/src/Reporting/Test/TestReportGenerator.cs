@@ -352,7 +352,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Reporting.Test
                 element.SetAttributeValue("class", CLASS_RIGHT_BORDER_LIGHT + " " + CLASS_BOTTOM_BORDER_LIGHT);
                 if (targetInput == lastTargetInput)
                 {
-                    element.SetAttributeValue("class", CLASS_RIGHT_BORDER_LIGHT + " " + CLASS_BOTTOM_BORDER_LIGHT);
+                    element.SetAttributeValue("class", CLASS_RIGHT_BORDER_BOLD + " " + CLASS_BOTTOM_BORDER_LIGHT);
                 }
                 testInputElements.Add(element);
             }
