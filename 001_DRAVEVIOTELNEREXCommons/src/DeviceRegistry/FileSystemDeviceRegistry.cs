@@ -149,6 +149,10 @@ namespace DRAVEVIO.TELNEREX.Commons.DeviceRegistry
             // base path for device registry of current type
             var deviceTypePath = Path.Combine(BasePath, deviceTypeDir);
 
+            // Folder of this device under the other kind in this registry, removed once the
+            // device is saved under its current kind.
+            string formerFolder = null;
+
             // Check if we already have a device path. If we do not or
             // it points to another device registry, generate a new path.
             if (String.IsNullOrEmpty(device.Folder))
@@ -159,10 +163,14 @@ namespace DRAVEVIO.TELNEREX.Commons.DeviceRegistry
             {
                 // A folder whose parent is not the current kind's folder is not reused. For
                 // example, a device saved under Old and now typed New gets a fresh GUID folder
-                // under New.
+                // under New, and its folder under Old is removed after the save.
                 string deviceRegistryPath = Path.GetDirectoryName(device.Folder);
                 if (deviceTypePath != deviceRegistryPath)
                 {
+                    if (deviceRegistryPath == Path.Combine(BasePath, device.Type == DeviceType.Old ? NEW_DEVICE_DIR : OLD_DEVICE_DIR) && Directory.Exists(device.Folder))
+                    {
+                        formerFolder = device.Folder;
+                    }
                     device.Folder = Path.Combine(deviceTypePath, Guid.NewGuid().ToString());
                 }
             }
@@ -203,6 +211,11 @@ namespace DRAVEVIO.TELNEREX.Commons.DeviceRegistry
             
             // Remove obsolete files
             RemoveObsoleteFiles(device, targetDirectory);
+
+            if (formerFolder != null)
+            {
+                Directory.Delete(formerFolder, true);
+            }
             
             Logger.Log(LogLevel.Info, string.Format(Resources.log_deviceNameSavedFormat, device.Name));
         }
@@ -282,9 +295,8 @@ namespace DRAVEVIO.TELNEREX.Commons.DeviceRegistry
         /// </summary>
         private void InitializeDirectoryStructure()
         {
-            // Subfolders are created only when the base folder itself is missing. If the base
-            // exists but New or Old does not, listing devices throws.
-            if (!Directory.Exists(BasePath))
+            // Folders are created when New or Old is missing, also in a base folder that exists.
+            if (!Directory.Exists(Path.Combine(BasePath, NEW_DEVICE_DIR)) || !Directory.Exists(Path.Combine(BasePath, OLD_DEVICE_DIR)))
             {
                 Logger.Log(LogLevel.Debug, string.Format("Initializing device registry folder structure for a new registry at: {0}", BasePath));
 

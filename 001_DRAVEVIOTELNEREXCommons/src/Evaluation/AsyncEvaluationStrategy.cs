@@ -89,9 +89,11 @@ namespace DRAVEVIO.TELNEREX.Commons.Evaluation
             CurrentObject = mappingObject;
 
             // Each finished object is recorded before the next is chosen, so GetNext never picks
-            // it again.
+            // it again. Errors thrown after that belong to later steps, not to this object.
+            var finished = false;
             Action finishEvaluationAction = () =>
             {
+                finished = true;
                 EvaluatedObjects.Add(mappingObject);
                 ContinueEvaluation(evaluationContext, continueAction);
             };
@@ -117,12 +119,12 @@ namespace DRAVEVIO.TELNEREX.Commons.Evaluation
                     finishEvaluationAction();
                 }
             }
-            catch (EvaluationException e)
+            catch (EvaluationException e) when (!finished)
             {
                 evaluationContext.Errors.Add(new EvaluationObject(mappingObject, EvaluationMessageType.Evaluation, e.Message));
                 finishEvaluationAction();
             }
-            catch (ArgumentException e)
+            catch (ArgumentException e) when (!finished)
             {
                 evaluationContext.Errors.Add(new EvaluationObject(mappingObject, EvaluationMessageType.Evaluation, e.Message));
                 finishEvaluationAction();

@@ -138,9 +138,19 @@ namespace DRAVEVIO.TELNEREX.Commons.Forms
             // BaseUri.LocalPath.
             form.BaseUri = new Uri(formPath);
 
-            WriteInfoFile(formPath, form);
+            try
+            {
+                WriteInfoFile(formPath, form);
 
-            CreateHtmlFile(formPath, form);
+                CreateHtmlFile(formPath, form);
+            }
+            catch
+            {
+                // A failed add leaves no form directory behind, so the form can be added again.
+                Directory.Delete(formPath, true);
+                form.BaseUri = null;
+                throw;
+            }
 
             Logger.Log(LogLevel.Debug, string.Format("Form {0} saved", form.Name));
         }
@@ -416,9 +426,12 @@ namespace DRAVEVIO.TELNEREX.Commons.Forms
         {
             foreach (var tag in tags)
             {
-                // Every matched tag must carry a src attribute; an inline script or an img without
-                // src makes srcAttribute null here.
+                // An inline script or an img without src has nothing to copy.
                 var srcAttribute = tag.Attributes["src"];
+                if (srcAttribute == null)
+                {
+                    continue;
+                }
                 var srcOriginalPath = srcAttribute.Value;
                 // Only the file name is kept, so two sources with the same name in different
                 // folders collapse into one file in the form directory.
@@ -453,12 +466,12 @@ namespace DRAVEVIO.TELNEREX.Commons.Forms
 
             foreach (var independentFile in imageFiles)
             {
-                var currentFileExtension = Path.GetExtension(independentFile);
+                var currentFileExtension = Path.GetExtension(independentFile).ToLowerInvariant();
                 if (currentFileExtension == ".js")
                 {
                     if (scriptTags != null)
                     {
-                        var scriptFiles = scriptTags.Select(x => x.Attributes["src"].Value).ToList();
+                        var scriptFiles = scriptTags.Select(x => x.GetAttributeValue("src", string.Empty)).ToList();
                         // Script matching uses Contains, so a src such as lib/app.js keeps app.js,
                         // whereas images below require an exact src match.
                         var fileFound = scriptFiles.Any(x => x.Contains(Path.GetFileName(independentFile)));
@@ -476,7 +489,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Forms
                 {
                     if (imageTags != null)
                     {
-                        var imageFiles2 = imageTags.Select(x => x.Attributes["src"].Value).ToList();
+                        var imageFiles2 = imageTags.Select(x => x.GetAttributeValue("src", string.Empty)).ToList();
                         var fileFound = imageFiles2.Any(x => x == Path.GetFileName(independentFile));
                         if (!fileFound)
                         {
@@ -488,10 +501,10 @@ namespace DRAVEVIO.TELNEREX.Commons.Forms
                         File.Delete(independentFile);
                     }
                 }
-                else
+                else if (imageTags == null || imageTags.All(x => x.GetAttributeValue("src", string.Empty) != Path.GetFileName(independentFile)))
                 {
-                    // Any other file type in the form directory is always deleted on update,
-                    // whether or not the HTML refers to it.
+                    // Any other file type in the form directory is deleted on update unless an
+                    // img refers to it.
                     File.Delete(independentFile);
                 }
             }
