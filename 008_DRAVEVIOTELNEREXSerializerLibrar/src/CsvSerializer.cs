@@ -78,9 +78,13 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
             while ((line = reader.ReadLine()) != null)
             {
                 // Each line must have the form identifier;value. A line without a separator,
-                // including a blank line, throws IndexOutOfRangeException, and any fields after
-                // the second are ignored.
+                // such as a blank line, holds no value and is skipped, and any fields after the
+                // second are ignored.
                 string[] values = line.Split(SEPARATOR);
+                if (values.Length < 2)
+                {
+                    continue;
+                }
                 string identifier = values[0];
                 string configurationValue = values[1];
 

@@ -51,6 +51,9 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
                 AddParameterGroupElement(capabilityDescriptionElement, parameterGroup);
             }
 
+            // Add the root group's own parameters, which DeSerialize reads from the root
+            AddParameterElements(capabilityDescriptionElement, capabilityDescription.Parameters.ParameterDescriptions);
+
             doc.Save(capabilityStream);
         }
 

@@ -287,7 +287,7 @@ namespace DRAVEVIO.TELNEREX.Model.Testing
             {
                 // Form may have random string input values. We need to clear those so that
                 // when we call evaluate for the form, it will get all the values through default viewer.
-                foreach(IConnection value in mappingObject.Inputs.SelectMany(input => input.InputConnections))
+                foreach(IConnection value in mappingObject.Inputs.SelectMany(input => input.InputConnections).Where(c => c.Source != null))
                 {
                     value.Source.Value = string.Empty;
                 }

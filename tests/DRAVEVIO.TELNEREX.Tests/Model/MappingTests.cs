@@ -1,11 +1,18 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
+using Cydevik.IceGraph.Core.DataModel;
 using Cydevik.IceGraph.Default.DataModel.Impl;
+using DRAVEVIO.TELNEREX.Commons.Evaluation;
+using DRAVEVIO.TELNEREX.JavascriptTypeLibrary.Connectors.Output;
+using DRAVEVIO.TELNEREX.Model;
 using DRAVEVIO.TELNEREX.Model.Configurability;
 using DRAVEVIO.TELNEREX.Model.Configurability.Capability;
 using DRAVEVIO.TELNEREX.Model.Configurability.Configuration;
 using DRAVEVIO.TELNEREX.Model.Mapping;
 using DRAVEVIO.TELNEREX.Model.Mapping.Impl;
+using DRAVEVIO.TELNEREX.Model.Testing;
 using Xunit;
 using MappingImpl = DRAVEVIO.TELNEREX.Model.Mapping.Impl.Mapping;
 
@@ -75,6 +82,46 @@ namespace DRAVEVIO.TELNEREX.Tests.Model
             Assert.Equal(_output.Inputs.Single().Id, outputClone.Inputs.Single().Id);
             Assert.Same(clone, inputClone.Parent);
             Assert.Same(inputClone.Outputs.Single(), outputClone.Inputs.Single().InputConnections.Single().Source);
+        }
+
+        [Fact]
+        public void CopyAndCloneOfANestedMappingKeepTheirParentLinks()
+        {
+            _mapping.MappingObjects.Add(new MappingImpl(_mapping));
+
+            foreach (var copy in new[] { _mapping.Copy(null, null), _mapping.Clone(null, null) })
+            {
+                Assert.Same(copy, ((MappingImpl)copy).MappingObjects.OfType<MappingImpl>().Single().Parent);
+            }
+        }
+
+        [Fact]
+        public void TestRunGoesPastAFormInputWhoseConnectionLostItsSource()
+        {
+            var form = new Form { Name = "Asks", DataFlow = new MappingImpl(null) };
+            form.DataFlow.MappingObjects.Add(new OutputConnectorJavascriptType().CreateMappingObject(form.DataFlow));
+            var node = new FormMappingObjectType(form).CreateMappingObject(_mapping);
+            node.Inputs.Add(new InputConnector(default(ConnectorType), "in"));
+            new SimpleConnection(_input.Outputs.Single(), node.Inputs.Single()).Source = null;
+            var asked = new OutputParameter(new ParameterDescription { Identifier = "F" }).CreateMappingObject(_mapping);
+            new SimpleConnection(node.Outputs.Single(), asked.Inputs.Single());
+            var test = new TestObject("form", asked, null);
+            test.TargetValues.Single().ExpectedValue = "{null}";
+
+            test.RunTest(new AsyncEvaluationStrategy());
+
+            Assert.Equal(TestStatus.Success, test.TestStatus);
+        }
+
+        [Fact]
+        public void FunctionBlockInstantiationMakesOneInstanceUnlessToldOtherwise()
+        {
+            var serializer = new XmlSerializer(typeof(FunctionBlockInstantiation));
+            var text = new StringWriter();
+            serializer.Serialize(text, new FunctionBlockInstantiation { InstanceNumber = 1 });
+
+            Assert.Equal(1, new FunctionBlockInstantiation().InstanceNumber);
+            Assert.Equal(1, ((FunctionBlockInstantiation)serializer.Deserialize(new StringReader(text.ToString()))).InstanceNumber);
         }
 
         [Fact]

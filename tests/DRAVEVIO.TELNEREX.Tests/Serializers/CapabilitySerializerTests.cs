@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using DRAVEVIO.TELNEREX.Commons.Configurability;
 using DRAVEVIO.TELNEREX.Commons.Configurability.Capability;
@@ -145,6 +146,20 @@ DESC_LABEL=Free text label = name
             var nested = motor.SubGroupings.Single();
             Assert.Same(motor, nested.Parent);
             Assert.Equal("NESTED.X", nested.ParameterDescriptions.Single().Identifier);
+        }
+
+        [Fact]
+        public void TelnerexCapabilityXmlWrittenReadsBackWithRootParametersAndNestedGroups()
+        {
+            var capability = Read("xml", "TELNEREX capability file", CustomXml);
+            var serializer = new PluginCapabilitySerializerManager(SerializerPlugins.Folder, _logger).GetSerializer(new FileStreamFormat { FileExtension = "xml", FileFormatName = "TELNEREX capability file" });
+            var stream = new MemoryStream();
+
+            serializer.Serialize(capability, stream, null);
+            var again = serializer.DeSerialize(new MemoryStream(stream.ToArray()), null);
+
+            Assert.Equal(new[] { "ROOT1", "VOL", "FRQ", "NESTED.X" }, again.GetAllParameters().Select(p => p.Identifier));
+            Assert.Equal("Nested", again.Parameters.SubGroupings.Single().SubGroupings.Single().Name);
         }
 
         [Fact]

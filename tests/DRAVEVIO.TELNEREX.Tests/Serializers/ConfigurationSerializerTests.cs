@@ -46,6 +46,7 @@ namespace DRAVEVIO.TELNEREX.Tests.Serializers
         public void CsvLinesGiveValuesOfTheDeviceParameters()
         {
             Assert.Equal(new[] { "VOL=75", "FRQ=50.5" }, Read("config.csv", "VOL;75\nFRQ;50.5;ignored third field\n"));
+            Assert.Equal(new[] { "VOL=75" }, Read("blank.csv", "VOL;75\n\n"));
         }
 
         [Fact]

@@ -12,7 +12,7 @@ namespace DRAVEVIO.TELNEREX.Model.Configurability.Configuration
       /// A number of instances of the given <see cref="FunctionBlockDescription"/> to instantiate in a <see cref="IConfiguration"/>.
       /// </summary>
       [DefaultValue(1)]
-      public int InstanceNumber { get; set; }
+      public int InstanceNumber { get; set; } = 1;
 
       /// <summary>
       /// The <see cref="FunctionBlockDescription"/> to be instantiated. This value is read-only.

@@ -66,9 +66,7 @@ namespace DRAVEVIO.TELNEREX.Model.Mapping.Impl
             MappingObjects = new ObservableCollection<IMappingObject>();
             Inputs = new ObservableCollection<IConnector>();
             Outputs = new ObservableCollection<IConnector>();
-            // The parent argument is not stored here; Parent stays null until the mapping is added
-            // to another mapping's collection, which sets it.
-            Parent = null;
+            Parent = parent;
             // Every property change except IsDirty marks the mapping dirty and raises Changed.
             PropertyChanged += Mapping_PropertyChanged;
         }
