@@ -16,7 +16,7 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.UI
         /// Constant Variable for Regex
         /// </summary>
         private const string REGEX_SPLIT_BRACES = @"\{\d*\}";
-        private const string REGEX_SPLIT_WHITESPACES = @"( )";
+        private const string REGEX_SPLIT_PARAMETERS = @"(\{\d*\})";
 
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
@@ -29,9 +29,9 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.UI
 
             var result = new TextBlock();
 
-            // The capture group keeps the spaces in the result, so they render as plain runs. For
-            // example, "Copy {0} now" splits into "Copy", " ", "{0}", " ", "now".
-            var staticPartAndParams = Regex.Split(stringToConvert, REGEX_SPLIT_WHITESPACES);
+            // The capture group keeps the placeholders in the result, so the text around them
+            // renders as plain runs. For example, "Copy {0}." splits into "Copy ", "{0}", ".".
+            var staticPartAndParams = Regex.Split(stringToConvert, REGEX_SPLIT_PARAMETERS);
 
             var numberOfParametersRequired = Regex.Matches(stringToConvert, REGEX_SPLIT_BRACES).Count; // get number of opening braces
             var numberOfParametersAvailable = values.Length - 1;

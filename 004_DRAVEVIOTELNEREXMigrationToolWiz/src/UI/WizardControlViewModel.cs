@@ -19,6 +19,7 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.UI
     public class WizardControlViewModel : ObservableObject
     {
         private readonly WizardController _wizardController;
+        private IWizardStep _subscribedStep;
 
         public WizardControlViewModel(WizardController controller)
         {
@@ -35,11 +36,11 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.UI
             // of them are re-raised whenever it changes.
             if (e.PropertyName == GetPropertyName(() => _wizardController.CurrentStep))
             {
-                if (_wizardController.CurrentStep != null)
+                if (_subscribedStep != null)
                 {
-                    // Removing before adding keeps the handler attached once to the new step, even
-                    // if the same step is set again.
-                    _wizardController.CurrentStep.PropertyChanged -= CurrentStep_PropertyChanged;
+                    // Removing before adding keeps the handler attached to the new step alone, and
+                    // once, even if the same step is set again.
+                    _subscribedStep.PropertyChanged -= CurrentStep_PropertyChanged;
                 }
                 RaisePropertyChanged(() => StepControl);
                 RaisePropertyChanged(() => IsLastStep);
@@ -58,9 +59,10 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.UI
                 OpenPreviousStepCommand.RaiseCanExecuteChanged();
                 OpenNextStepCommand.RaiseCanExecuteChanged();
                 CloseCommand.RaiseCanExecuteChanged();
-                if (_wizardController.CurrentStep != null)
+                _subscribedStep = _wizardController.CurrentStep;
+                if (_subscribedStep != null)
                 {
-                    _wizardController.CurrentStep.PropertyChanged += CurrentStep_PropertyChanged;
+                    _subscribedStep.PropertyChanged += CurrentStep_PropertyChanged;
 
                 }
             }
@@ -311,8 +313,10 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.UI
             // ErrorDialog makes the shell show its own error dialog when the file cannot be
             // opened.
             var psi = new ProcessStartInfo {FileName = filePath, ErrorDialog = true};
-            var proc = new Process { StartInfo = psi };
-            proc.Start();
+            using (var proc = new Process { StartInfo = psi })
+            {
+                proc.Start();
+            }
         }
 
         private bool CanExecuteOpenDocumentationCommand(String filePath)

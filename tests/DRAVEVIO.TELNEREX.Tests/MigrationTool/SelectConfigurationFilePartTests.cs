@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using DRAVEVIO.TELNEREX.MigrationTool;
 using DRAVEVIO.TELNEREX.MigrationTool.Properties;
 using DRAVEVIO.TELNEREX.MigrationTool.Wizard;
 using DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.SelectConfigurationFile;
@@ -78,18 +77,6 @@ namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
             Assert.Equal(Resources.message_errorWhileLoadingConfiguration, _logger.Messages.Last());
             Assert.Null(_context.OldDeviceConfiguration);
             Assert.Same(_part, _controller.CurrentPart);
-        }
-
-        private class PathProvider : IApplicationPathProvider
-        {
-            public string PluginDirectory { get; set; }
-            public string ReportTemplatePath => null;
-            public string TempDirectory => null;
-            public string MigrationPackageRegistryPath => null;
-            public string MigrationPackageCachePath => null;
-            public string ReportOutputDirectory => null;
-            public string FormViewerTemplateDir => null;
-            public string DocumentationDir => null;
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
+using DRAVEVIO.TELNEREX.MigrationTool;
 using DRAVEVIO.TELNEREX.MigrationTool.Wizard;
 using DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.MigrateConfiguration;
 using DRAVEVIO.TELNEREX.Model;
@@ -74,6 +75,21 @@ namespace DRAVEVIO.TELNEREX.Tests.MigrationTool
         public Dictionary<string, string> GetDependencyVersionInfo() => new Dictionary<string, string>();
         public bool IsCommitCanceled => false;
         public void CancelCommit() { }
+    }
+
+    /// <summary>
+    /// The folders the wizard reads and writes; those not set are null.
+    /// </summary>
+    public class PathProvider : IApplicationPathProvider
+    {
+        public string PluginDirectory { get; set; }
+        public string ReportTemplatePath => null;
+        public string TempDirectory { get; set; }
+        public string MigrationPackageRegistryPath { get; set; }
+        public string MigrationPackageCachePath { get; set; }
+        public string ReportOutputDirectory => null;
+        public string FormViewerTemplateDir => null;
+        public string DocumentationDir => null;
     }
 
     /// <summary>

@@ -64,19 +64,17 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.CommitConfiguration
                         WizardContext.ToolAdapter.CommitMigratedConfiguration(WizardContext, progressListener);
                         // Once the commit has returned, a wizard stop no longer has to cancel it.
                         WizardController.OnWizardStopping -= WizardController_OnWizardStopping;
-                        if (WizardContext.ToolAdapter.IsCommitCanceled)
-                        {
-                            // Releases the thread blocked in WizardController_OnWizardStopping,
-                            // and results are not shown.
-                            _cancelCommitHandle.Set();
-                        }
-                        else
+                        // After a cancel, results are not shown.
+                        if (!WizardContext.ToolAdapter.IsCommitCanceled)
                         {
                             WizardController.InvokeInUIThread(AfterCommit);
                         }
                     }
                     catch (System.Exception e)
                     {
+                        // A failed commit has ended as well, so the stop below no longer has to
+                        // cancel it.
+                        WizardController.OnWizardStopping -= WizardController_OnWizardStopping;
                         WizardController.InvokeInUIThread(() =>
                             {
                                 var msgBoxCaption = Resources.dlg_captionCommittingConfiguration;
@@ -91,28 +89,36 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.CommitConfiguration
                                 WizardController.StopMigration();
                             });
                     }
+                    finally
+                    {
+                        // Releases the thread blocked in WizardController_OnWizardStopping, however
+                        // the commit has ended.
+                        _cancelCommitHandle.Set();
+                    }
                 }) {IsBackground = true};
 
             // Apartment state must be set before Start, or it throws. IsBackground lets the
             // process exit without waiting for this thread.
             _commitThread.SetApartmentState(System.Threading.ApartmentState.STA);
-            // Subscribed before Start so that a stop raised while the commit runs is handled.
+            // Subscribed before Start so that a stop raised while the commit runs is handled, and
+            // the handle exists before, so a stop as the commit ends finds it set.
+            _cancelCommitHandle = new System.Threading.EventWaitHandle(false, System.Threading.EventResetMode.AutoReset);
             WizardController.OnWizardStopping += WizardController_OnWizardStopping;
             _commitThread.Start();
         }
 
         /// <summary>
         /// If the commit is still running, this asks the adapter to cancel and blocks the stopping
-        /// thread until the commit thread signals. The auto-reset handle releases one waiter per
-        /// Set.
+        /// thread until the commit thread signals its end. The auto-reset handle releases one
+        /// waiter per Set.
         /// </summary>
         private void WizardController_OnWizardStopping(bool success)
         {
             if ((_commitThread != null) && _commitThread.IsAlive)
             {
-                _cancelCommitHandle = new System.Threading.EventWaitHandle(false, System.Threading.EventResetMode.AutoReset);
                 WizardContext.ToolAdapter.CancelCommit();
                 _cancelCommitHandle.WaitOne();
+                _cancelCommitHandle.Dispose();
             }
         }
 

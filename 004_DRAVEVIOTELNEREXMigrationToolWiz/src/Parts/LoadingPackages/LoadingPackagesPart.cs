@@ -78,6 +78,8 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.LoadingPackages
                 }
                 catch (Exception e)
                 {
+                    // The loader has ended, so the stop below no longer has to cancel it.
+                    WizardController.OnWizardStopping -= WizardController_OnWizardStopping;
                     WizardController.InvokeInUIThread(() =>
                     {
                         var caption = Resources.dlg_captionLoadingPackages;
@@ -104,28 +106,39 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.LoadingPackages
                         WizardController.StopMigration();
                     });
                 }
+                finally
+                {
+                    // Releases the stop handler waiting in WizardController_OnWizardStopping,
+                    // however the loader has ended.
+                    _cancelCompleteHandle.Set();
+                }
             });
 
             _loadThread.IsBackground = true;
             _loadThread.SetApartmentState(ApartmentState.STA);
 
+            // The handle exists before the loader starts, so a stop as the loader ends finds it set.
+            _cancelCompleteHandle = new EventWaitHandle(false, EventResetMode.AutoReset);
             WizardController.OnWizardStopping += WizardController_OnWizardStopping;
             _loadThread.Start();
         }
 
         /// <summary>
-        /// Runs while the wizard stops; it blocks until the loader reaches its cancel point, which
-        /// sets the handle in LoadPackages.
+        /// Runs while the wizard stops; it blocks until the loader reaches its cancel point and
+        /// ends, which sets the handle.
         /// </summary>
         private void WizardController_OnWizardStopping(bool success)
         {
             if (_loadThread != null && _loadThread.IsAlive)
             {
                 ProgressStatusText = Resources.text_cancelling;
-                // The handle is created before cancellation is requested, so LoadPackages never
-                // calls Set on a null handle after seeing IsCancelled.
-                _cancelCompleteHandle = new EventWaitHandle(false, EventResetMode.AutoReset);
-                _mappingPackageRegistry.CancelMigrationPackageCaching();
+                // A stop before the loader has created the registry waits until it has, so the
+                // loading is cancelled all the same.
+                SpinWait.SpinUntil(() => _mappingPackageRegistry != null || !_loadThread.IsAlive);
+                if (_mappingPackageRegistry != null)
+                {
+                    _mappingPackageRegistry.CancelMigrationPackageCaching();
+                }
                 _cancelCompleteHandle.WaitOne();
             }
         }
@@ -201,10 +214,10 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.LoadingPackages
 
             var registry = _mappingPackageRegistry.GetMappingPackages(updateProgressCallback);
 
-            // When cancelled, the waiting stop handler is released, and no packages are stored.
+            // When cancelled, no packages are stored; the waiting stop handler is released as the
+            // loader ends.
             if (_mappingPackageRegistry.IsCancelled)
             {
-                _cancelCompleteHandle.Set();
                 return;
             }
 

@@ -33,7 +33,7 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.SelectMappingPackage
         /// </summary>
         public SelectMappingPackagePart()
         {
-            // Setting the two flags below runs FilterMappingPackages. It returns at once here
+            // Setting the two flags below runs FilterMappingPackages. It only empties the list here
             // because no target device is selected yet.
             ExistingMappingPackages = new List<ConfigurationMapping>();
             ShowOnlyCertifiedAndValidPackages = true;
@@ -220,7 +220,7 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.SelectMappingPackage
                 TargetDeviceNames = FindTargetDeviceNamesByOldDeviceName(SelectedSourceDevice);
                 // A target is selected automatically only when exactly one exists. For example,
                 // two packages from device A to device B give one distinct name, which gets
-                // selected. With any other count the target is null and the filter returns early.
+                // selected. With any other count the target is null and the filter empties the list.
                 SelectedTargetDevice = TargetDeviceNames.Count() == 1 ? TargetDeviceNames.FirstOrDefault() : null;
             }
         }
@@ -291,10 +291,13 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.SelectMappingPackage
         /// </summary>
         public void FilterMappingPackages()
         {
-            // Without a target device there is nothing to filter, and the previous list stays as
-            // it was.
+            // Without a target device no package matches, so the previous pair's list and
+            // selection are cleared.
             if (string.IsNullOrEmpty(SelectedTargetDevice))
+            {
+                AvailableMappingPackages = new List<ConfigurationMapping>();
                 return;
+            }
 
             // Both the old and the new device name must match.
             var packages = ExistingMappingPackages.Where(x => x.OldDevice.Name == SelectedSourceDevice && x.NewDevice.Name == SelectedTargetDevice);
