@@ -48,24 +48,24 @@ namespace DRAVEVIO.TELNEREX.JavascriptTypeLibrary.Connectors.Output
         /// </summary>
         public override IMappingObject CreateMappingObject(IMapping parent)
         {
-            var prototype = new MappingObject(this, parent);
+            var mappingObject = new MappingObject(this, parent);
             if (parent == null)
             {
-                return prototype;
+                return mappingObject;
             }
 
             // Picks the lowest free "outputN" name; with output1 and output3 present, the new one
             // is output2.
-            var all = prototype.Parent.FindMappingObjects(m => m.MappingObjectType is OutputConnectorJavascriptType);
+            var outputs = mappingObject.Parent.FindMappingObjects(m => m.MappingObjectType is OutputConnectorJavascriptType);
             var index = 1;
-            while(all.Any(i => i.UiName == "output" + index))
+            while(outputs.Any(o => o.UiName == "output" + index))
             {
                 index++;
             }
 
-            prototype.UiName = "output" + index;
-            prototype.Inputs.Add(new JavascriptInputConnector("value", Resources.text_outputConnectorConnectionDescription));
-            return prototype;
+            mappingObject.UiName = "output" + index;
+            mappingObject.Inputs.Add(new JavascriptInputConnector("value", Resources.text_outputConnectorConnectionDescription));
+            return mappingObject;
         }
     }
 }
