@@ -143,15 +143,13 @@ namespace DRAVEVIO.TELNEREX.JavascriptTypeLibrary.HtmlBlocks.TextField
 			var model = document.Element(ELEM_MODEL);
 		    // A missing child element reads as an empty string and is passed to TELNEREXTypeConverter
 		    // as is; the round trip depends on the element names written by SerializeState.
-		    var state = new TextFieldModel
+		    return new TextFieldModel
 		    {
 		        Id = ReadChildElementData(model, ELEM_ID),
 		        Range = new Model.Range(TELNEREXTypeConverter.ParseDecimal(ReadChildElementData(model, ELEM_MIN)),
                     TELNEREXTypeConverter.ParseDecimal(ReadChildElementData(model, ELEM_MAX))),
                 ShouldValidate = TELNEREXTypeConverter.ParseBoolean(ReadChildElementData(model, ELEM_VALIDATE))
 		    };
-
-			return state;
 		}
 
 		private String ReadChildElementData(XElement parent, String elementName)
