@@ -379,11 +379,11 @@ namespace Cydevik.IceGraph.Core.ViewModel
             // string must match what the sender uses exactly.
             MessengerInstance.Register<NotificationMessageAction<ReadOnlyObservableCollection<ConnectionViewModel<TU>>>>(this, MessagingToken, message =>
             {
-                if (message.Notification == "GetConnectionsMessage") message.Execute(Connections);
+                if (message.Notification == StaticMessages.GET_CONNECTIONS_MESSAGE) message.Execute(Connections);
             });
             MessengerInstance.Register<NotificationMessageAction<ReadOnlyObservableCollection<NodeViewModel<TU>>>>(this, MessagingToken, message =>
             {
-                if (message.Notification == "GetNodesMessage") message.Execute(Nodes);
+                if (message.Notification == StaticMessages.GET_NODES_MESSAGE) message.Execute(Nodes);
             });
         }
 

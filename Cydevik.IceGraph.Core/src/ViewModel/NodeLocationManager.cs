@@ -39,7 +39,7 @@ namespace Cydevik.IceGraph.Core.ViewModel
             // Asks whoever holds the node collection to hand it over through the callback; _nodes
             // stays null if nobody answers under this token.
             Messenger.Default.Send(new NotificationMessageAction<ReadOnlyObservableCollection<NodeViewModel<T>>>(
-                "GetNodesMessage", obj => _nodes = obj), messagingToken);
+                StaticMessages.GET_NODES_MESSAGE, obj => _nodes = obj), messagingToken);
 
             Messenger.Default.Register<ContentSizeChangedEvent>(this, _messagingToken, m => ContentSize = m.ContentSize);
 
