@@ -242,12 +242,12 @@ namespace Cydevik.IceGraph.Core.ViewModel
 
             Paste(obj);
         }
-        private void Paste(PasteMessage<TU> copyMessage)
+        private void Paste(PasteMessage<TU> pasteMessage)
         {
             if (_copyPasteHandler == null) return;
-            CopyPasteHandler.HandlePaste(copyMessage);
+            CopyPasteHandler.HandlePaste(pasteMessage);
 
-            var objectsToPaste = copyMessage.PasteObjects;
+            var objectsToPaste = pasteMessage.PasteObjects;
             // The handler fills PasteObjects, so null means there was nothing to paste in the
             // format it understands.
             if (objectsToPaste == null) return;
