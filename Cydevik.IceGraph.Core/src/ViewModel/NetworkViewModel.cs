@@ -519,9 +519,8 @@ namespace Cydevik.IceGraph.Core.ViewModel
             if (viewModel != null && viewModel.RefreshConnectionsWhenLoaded)
             {
 
-                foreach (ConnectorViewModel<TU> c in viewModel.InputConnectors)
+                foreach (ConnectorViewModel<TU> connector in viewModel.InputConnectors)
                 {
-                    ConnectorViewModel<TU> connector = c;
                     foreach (ConnectionViewModel<TU> connection in connector.Connections)
                     {
                         connection.RefreshConnection();
@@ -532,9 +531,8 @@ namespace Cydevik.IceGraph.Core.ViewModel
                     }
                 }
 
-                foreach (ConnectorViewModel<TU> c in viewModel.OutputConnectors)
+                foreach (ConnectorViewModel<TU> connector in viewModel.OutputConnectors)
                 {
-                    ConnectorViewModel<TU> connector = c;
                     foreach (ConnectionViewModel<TU> connection in connector.Connections)
                     {
                         connection.RefreshConnection();
