@@ -1,4 +1,3 @@
-// Messages/MvvmMessages.cs
 using System.Windows;
 using GalaSoft.MvvmLight.Messaging;
 using Cydevik.IceGraph.Core.DataModel;
