@@ -242,12 +242,12 @@ namespace Cydevik.IceGraph.Core.ViewModel
 
             Paste(obj);
         }
-        private void Paste(PasteMessage<TU> copyMessage)
+        private void Paste(PasteMessage<TU> pasteMessage)
         {
             if (_copyPasteHandler == null) return;
-            CopyPasteHandler.HandlePaste(copyMessage);
+            CopyPasteHandler.HandlePaste(pasteMessage);
 
-            var objectsToPaste = copyMessage.PasteObjects;
+            var objectsToPaste = pasteMessage.PasteObjects;
             // The handler fills PasteObjects, so null means there was nothing to paste in the
             // format it understands.
             if (objectsToPaste == null) return;
@@ -379,11 +379,11 @@ namespace Cydevik.IceGraph.Core.ViewModel
             // string must match what the sender uses exactly.
             MessengerInstance.Register<NotificationMessageAction<ReadOnlyObservableCollection<ConnectionViewModel<TU>>>>(this, MessagingToken, message =>
             {
-                if (message.Notification == "GetConnectionsMessage") message.Execute(Connections);
+                if (message.Notification == StaticMessages.GET_CONNECTIONS_MESSAGE) message.Execute(Connections);
             });
             MessengerInstance.Register<NotificationMessageAction<ReadOnlyObservableCollection<NodeViewModel<TU>>>>(this, MessagingToken, message =>
             {
-                if (message.Notification == "GetNodesMessage") message.Execute(Nodes);
+                if (message.Notification == StaticMessages.GET_NODES_MESSAGE) message.Execute(Nodes);
             });
         }
 
@@ -519,9 +519,8 @@ namespace Cydevik.IceGraph.Core.ViewModel
             if (viewModel != null && viewModel.RefreshConnectionsWhenLoaded)
             {
 
-                foreach (ConnectorViewModel<TU> c in viewModel.InputConnectors)
+                foreach (ConnectorViewModel<TU> connector in viewModel.InputConnectors)
                 {
-                    ConnectorViewModel<TU> connector = c;
                     foreach (ConnectionViewModel<TU> connection in connector.Connections)
                     {
                         connection.RefreshConnection();
@@ -532,9 +531,8 @@ namespace Cydevik.IceGraph.Core.ViewModel
                     }
                 }
 
-                foreach (ConnectorViewModel<TU> c in viewModel.OutputConnectors)
+                foreach (ConnectorViewModel<TU> connector in viewModel.OutputConnectors)
                 {
-                    ConnectorViewModel<TU> connector = c;
                     foreach (ConnectionViewModel<TU> connection in connector.Connections)
                     {
                         connection.RefreshConnection();
