@@ -135,61 +135,61 @@ namespace DRAVEVIO.TELNEREX.Model.Mapping.Impl
             var value = mappingObject.Inputs.Single().Value;
             // Only numeric validators carry a step and range; every other parameter passes its
             // input through unchanged.
-            var device = ParameterDescription.ValueValidator as NumericalParameterValueValidator;
-            if (device == null)
+            var numericalValidator = ParameterDescription.ValueValidator as NumericalParameterValueValidator;
+            if (numericalValidator == null)
             {
                 // not a numerical parameter
                 return value;
             }
 
-            decimal doubleValue;
-            // step II: string to double conversion
-            bool convertedIntoDouble = TELNEREXTypeConverter.TryParseDecimal(value, out doubleValue);
+            decimal decimalValue;
+            // step II: string to decimal conversion
+            bool convertedIntoDecimal = TELNEREXTypeConverter.TryParseDecimal(value, out decimalValue);
             // Non-numeric text is passed through unchanged and left for the validator to reject.
-            if (!convertedIntoDouble)
+            if (!convertedIntoDecimal)
             {
-                // no double value, simply return value
+                // no decimal value, simply return value
                 return value;
             }
 
             // step III: reading range from validator
-            if (device.Step <= 0 || doubleValue % device.Step == 0)
+            if (numericalValidator.Step <= 0 || decimalValue % numericalValidator.Step == 0)
             {
                 // nothing to do
                 return value;
             }
             
             // step IV: calculate multiple of step which is just less then the value
-            var remainder = doubleValue % device.Step;
+            var remainder = decimalValue % numericalValidator.Step;
             // Decimal remainder takes the sign of the dividend, so for negative values it is
             // shifted to be positive and the subtraction still lands on the lower multiple, e.g.
             // -0.7 with step 0.5 gives remainder -0.2, then 0.3, lower multiple -1.0.
             if (remainder < 0)
             {
-                remainder += device.Step;
+                remainder += numericalValidator.Step;
             }
             // Rounding to the step's precision removes digits left by the arithmetic, e.g. value
             // 1.27 with step 0.05 gives 1.25 and upper 1.30.
-            var precision = TELNEREXTypeConverter.GetPrecision(device.Step);
-            var returnValue = Math.Round(doubleValue - remainder, precision);
+            var precision = TELNEREXTypeConverter.GetPrecision(numericalValidator.Step);
+            var lowerMultiple = Math.Round(decimalValue - remainder, precision);
             // step V: calculate higher multiple of step
-            var newValue = Math.Round(returnValue + device.Step, precision); 
+            var higherMultiple = Math.Round(lowerMultiple + numericalValidator.Step, precision); 
             // step VI: check if higher multiple is within range
-            if (newValue > device.MaxValue)
+            if (higherMultiple > numericalValidator.MaxValue)
             {
                 // step VII: coerce down
-                string warning = string.Format(TELNEREXTypeConverter._cultureInfo, Resources.text_minStepValueCoercedDownFormat, value, mappingObject.UiName, device.Step, device.MaxValue, device.MaxValue);
+                string warning = string.Format(TELNEREXTypeConverter._cultureInfo, Resources.text_minStepValueCoercedDownFormat, value, mappingObject.UiName, numericalValidator.Step, numericalValidator.MaxValue, numericalValidator.MaxValue);
                 
                 evaluationContext.Warnings.Add(new EvaluationObject(mappingObject, EvaluationMessageType.Evaluation, warning));
                 // The returned text is invariant-culture, while the warning text uses the
                 // application culture.
-                return device.MaxValue.ToString(CultureInfo.InvariantCulture);
+                return numericalValidator.MaxValue.ToString(CultureInfo.InvariantCulture);
             }
 
             // step VIII: coerce up
-            string message = string.Format(TELNEREXTypeConverter._cultureInfo, Resources.text_minStepValueCoercedUpFormat, value, mappingObject.UiName, device.Step, newValue);
+            string message = string.Format(TELNEREXTypeConverter._cultureInfo, Resources.text_minStepValueCoercedUpFormat, value, mappingObject.UiName, numericalValidator.Step, higherMultiple);
             evaluationContext.Warnings.Add(new EvaluationObject(mappingObject, EvaluationMessageType.Evaluation, message));
-            return newValue.ToString(CultureInfo.InvariantCulture);
+            return higherMultiple.ToString(CultureInfo.InvariantCulture);
         }
 
         /// <summary>
