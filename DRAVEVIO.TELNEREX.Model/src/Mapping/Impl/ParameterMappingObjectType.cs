@@ -160,17 +160,17 @@ namespace DRAVEVIO.TELNEREX.Model.Mapping.Impl
             // Both bindings use the mapping object as the data context and resolve
             // "TestSuite.Tests.Count" on it; when the path cannot be resolved the label falls back
             // to empty text.
-            var derivedParentBinding = new Binding("TestSuite.Tests.Count") { FallbackValue = string.Empty, TargetNullValue = string.Empty, StringFormat = "T: {0}" };
+            var labelBinding = new Binding("TestSuite.Tests.Count") { FallbackValue = string.Empty, TargetNullValue = string.Empty, StringFormat = "T: {0}" };
 
             // count label + tooltip
             var targetLabel = new TextBlock { DataContext = mappingObject };
             // With three tests the label reads "T: 3".
-            targetLabel.SetBinding(TextBlock.TextProperty, derivedParentBinding);
+            targetLabel.SetBinding(TextBlock.TextProperty, labelBinding);
 
             // tooltip binding defaults to zero tests
-            var parentBinding = new Binding("TestSuite.Tests.Count") { FallbackValue = "0", TargetNullValue = "0" };
+            var toolTipBinding = new Binding("TestSuite.Tests.Count") { FallbackValue = "0", TargetNullValue = "0" };
             var toolTip       = new ToolTip() { ContentStringFormat = "{0} tests added" };
-            toolTip.SetBinding(ContentControl.ContentProperty, parentBinding);
+            toolTip.SetBinding(ContentControl.ContentProperty, toolTipBinding);
             // A fresh label and tooltip are built on every call, so each caller gets its own
             // visual tree element.
             targetLabel.ToolTip = toolTip;
