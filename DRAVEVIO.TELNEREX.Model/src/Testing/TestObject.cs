@@ -181,9 +181,7 @@ namespace DRAVEVIO.TELNEREX.Model.Testing
 
             // Source configuration starts with an empty parameter list so input parameters never
             // pick up real device values.
-            var evaluationContext = new EvaluationContext(true, testFormViewer, mapping) {SourceDeviceConfiguration = new DeviceConfiguration {ParameterConfiguration = new DefaultParameterConfiguration{Parameters = new List<ConfigurationParameter>()}}};
-            
-            return evaluationContext;
+            return new EvaluationContext(true, testFormViewer, mapping) {SourceDeviceConfiguration = new DeviceConfiguration {ParameterConfiguration = new DefaultParameterConfiguration{Parameters = new List<ConfigurationParameter>()}}};
         }
 
         private void SetTestInputValues(EvaluationContext evaluationContext)
@@ -254,11 +252,11 @@ namespace DRAVEVIO.TELNEREX.Model.Testing
                         if (parentMappingObject.MappingObjectType is ITestInputProvider)
                         {
                             var inputParameter = parentMappingObject.MappingObjectType as InputParameter;
-                            var value = InputValues.Where(x => x.TargetMappingObject.MappingObjectType is InputParameter);
+                            var inputParameterValues = InputValues.Where(x => x.TargetMappingObject.MappingObjectType is InputParameter);
 
                             // Adding input parameters that have similar parameter description 
                             // cause problem with calculations even if the actual parameter would differ
-                            if(inputParameter == null || !value.Any(x => ((InputParameter)x.TargetMappingObject.MappingObjectType).ParameterDescription.Id == inputParameter.ParameterDescription.Id))
+                            if(inputParameter == null || !inputParameterValues.Any(x => ((InputParameter)x.TargetMappingObject.MappingObjectType).ParameterDescription.Id == inputParameter.ParameterDescription.Id))
                             {
                                 InputValues.Add(new InputTestValue(inputConnection.Source));
                             }
@@ -287,9 +285,9 @@ namespace DRAVEVIO.TELNEREX.Model.Testing
             {
                 // Form may have random string input values. We need to clear those so that
                 // when we call evaluate for the form, it will get all the values through default viewer.
-                foreach(IConnection value in mappingObject.Inputs.SelectMany(input => input.InputConnections).Where(c => c.Source != null))
+                foreach(IConnection connection in mappingObject.Inputs.SelectMany(input => input.InputConnections).Where(c => c.Source != null))
                 {
-                    value.Source.Value = string.Empty;
+                    connection.Source.Value = string.Empty;
                 }
                 return;
             }
