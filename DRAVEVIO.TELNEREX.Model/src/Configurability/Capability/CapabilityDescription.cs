@@ -13,9 +13,8 @@ namespace DRAVEVIO.TELNEREX.Model.Configurability.Capability
         /// </summary>
         public CapabilityDescription()
         {
-            string emptyString = string.Empty;
             // The root group has an empty name.
-            Parameters = new ParameterGroup(emptyString);
+            Parameters = new ParameterGroup(string.Empty);
             FunctionBlocks = new List<FunctionBlockDescription>();
         }
 
