@@ -17,7 +17,7 @@ namespace DRAVEVIO.TELNEREX.Model.Configurability
         /// <summary>
         /// Initializes a new instance of the SingleChoiceParameterValueValidator class.
         /// </summary>
-        /// <param name="values">Collection of valid values something.</param>
+        /// <param name="values">Collection of valid values.</param>
         public SingleChoiceParameterValueValidator(IEnumerable<string> values)
         {
             Values = values;
@@ -32,7 +32,7 @@ namespace DRAVEVIO.TELNEREX.Model.Configurability
         public ValidationMessage Validate(object value, IEnumerable<Tuple<ParameterDescription, object>> otherParameterValues)
         {
             // The list of allowed values is built on every call, even when the value is valid.
-            var availableValues = string.Join(", ", Values.Select(x => x));
+            var availableValues = string.Join(", ", Values);
 
             // The value must be a string and must match one of the allowed values exactly, case
             // included; another type throws an InvalidCastException.
