@@ -11,7 +11,7 @@ using DRAVEVIO.TELNEREX.Model.Observable;
 using Cydevik.IceGraph.Core.DataModel;
 using Cydevik.IceGraph.Default.DataModel.Impl;
 using Color = System.Windows.Media.Color;
-using ImageSource = System.Windows.Media.Imaging.BitmapImage;
+using System.Windows.Media.Imaging;
 
 namespace DRAVEVIO.TELNEREX.Model.Mapping.Impl
 {
@@ -99,7 +99,7 @@ namespace DRAVEVIO.TELNEREX.Model.Mapping.Impl
             get { return MappingObjectType.ColorIdentifier; }
         }
 
-        public ImageSource Icon
+        public BitmapImage Icon
         {
             get { return MappingObjectType.Icon; }
         }
