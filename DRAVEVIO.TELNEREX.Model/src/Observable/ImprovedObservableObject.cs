@@ -4,7 +4,7 @@ using System.Linq.Expressions;
 namespace DRAVEVIO.TELNEREX.Model.Observable
 {
     /// <summary>
-    /// ObservableObjectWithImprovedEvents can be inherited from by any object for which
+    /// ImprovedObservableObject can be inherited from by any object for which
     /// the ImprovedPropertyChanged events are meant to serve on. (Uses ObservableObject as base
     /// because of design decision.)
     /// </summary>
