@@ -270,10 +270,8 @@ namespace DRAVEVIO.TELNEREX.RetrofitConnpack
 					new CommitConfigurationPart()
 				};
 
-			var controller =
+			return
 				new WizardController(wizardContext, wizardParts);
-
-			return controller;
 		}
 
 		public void ObjectDelete(
