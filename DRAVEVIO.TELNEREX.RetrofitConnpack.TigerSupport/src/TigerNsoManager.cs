@@ -106,7 +106,7 @@ namespace DRAVEVIO.TELNEREX.RetrofitConnpack.TigerSupport
         {
             using (IPreconfigurationDispatcher tigerDispatcher = GetPreConfigurationDispatcher(nso))
             {
-                List<string> supportedIedTypes = tigerDispatcher.GetSupportedIedVersions();
+                List<string> supportedIedVersions = tigerDispatcher.GetSupportedIedVersions();
 
                 // This is read after GetPreConfigurationDispatcher, which has already thrown if no
                 // dispatcher broker exists for the type.
@@ -129,7 +129,7 @@ namespace DRAVEVIO.TELNEREX.RetrofitConnpack.TigerSupport
 
                 // Version.Parse throws on a device version that is not in dotted numeric form;
                 // that exception is not turned into a ConfigurationToolException.
-                if (!IsDeviceVersionSupported(System.Version.Parse(deviceVersion), supportedIedTypes))
+                if (!IsDeviceVersionSupported(System.Version.Parse(deviceVersion), supportedIedVersions))
                 {
                     throw new ConfigurationToolException(string.Format(Properties.Resources.text_newerConnpackRequired, installedConnpackVersion, deviceVersion));
                 }
