@@ -102,7 +102,7 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
 
 			string pcmObjectTypeName = ied.Elements(SCL + "Private").Single(x => x.Attributes("type").Any(a => a.Value == "DRAVEVIO_PCMObjectTypeName")).Value;
 			
-			var capability = new PCMCapabilityDescription()
+			return new PCMCapabilityDescription()
 							 {
 								 PCMObjectTypeName = pcmObjectTypeName, 
 								 Parameters =
@@ -112,8 +112,6 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
 								 },
 								 FunctionBlocks = ReadAndParseFunctionBlocks(document)
 							 };
-
-			return capability;
 		}
 
 		private List<ParameterGroup> ReadAndParseParameters(XElement iedElement, Func<string, string> stringLookup)
@@ -181,8 +179,7 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
 			// Moving to the first element puts the navigator on the root, so the namespaces
 			// returned are those declared on or above the root.
 			nav.MoveToFollowing(XPathNodeType.Element);
-			IDictionary<string, string> namespaces = nav.GetNamespacesInScope(XmlNamespaceScope.All);
-			return namespaces;
+			return nav.GetNamespacesInScope(XmlNamespaceScope.All);
 		}
 
 		private Dictionary<string, string> ParseLanguageStream(Stream languageStream)

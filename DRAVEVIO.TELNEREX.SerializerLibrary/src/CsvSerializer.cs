@@ -62,12 +62,10 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
 
         private IParameterConfiguration ReadParameterConfiguration(StreamReader reader, IEnumerable<ParameterDescription> deviceParameters)
         {
-            DefaultParameterConfiguration parameterConfiguration = new DefaultParameterConfiguration
+            return new DefaultParameterConfiguration
             {
                 Parameters = ReadParameters(reader, deviceParameters)
             };
-
-            return parameterConfiguration;
         }
 
         private List<ConfigurationParameter> ReadParameters(StreamReader reader, IEnumerable<ParameterDescription> deviceParameters)

@@ -39,8 +39,7 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
 
         private IParameterConfiguration ReadParameterConfiguration(StreamReader reader, IEnumerable<ParameterDescription> deviceParameters, ISerializationParameter serializationParameter)
         {
-            var config = new DefaultParameterConfiguration { Parameters = ReadParameters(reader, deviceParameters, serializationParameter) };
-            return config;
+            return new DefaultParameterConfiguration { Parameters = ReadParameters(reader, deviceParameters, serializationParameter) };
         }
 
         private List<ConfigurationParameter> ReadParameters(StreamReader reader, IEnumerable<ParameterDescription> deviceParameters, ISerializationParameter serializationParameter)
