@@ -157,17 +157,17 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
 			return blocks.OrderBy(x => x.Name);
 		}
 
-		private List<TIo> ParseFunctionBlockIO<TIo>(IEnumerable<XElement> inputs) where TIo : AbstractIO, new()
+		private List<TIo> ParseFunctionBlockIO<TIo>(IEnumerable<XElement> ioElements) where TIo : AbstractIO, new()
 		{
 			List<TIo> ios = new List<TIo>();
-			foreach (var input in inputs)
+			foreach (var ioElement in ioElements)
 			{
 				ios.Add(new TIo
 				{
-					Id = input.Attribute("guid").Value,
-					Name = input.Attribute("Name").Value,
-					Pin = int.Parse(input.Attribute("Pin").Value),
-					Type = input.Attribute("Type").Value,
+					Id = ioElement.Attribute("guid").Value,
+					Name = ioElement.Attribute("Name").Value,
+					Pin = int.Parse(ioElement.Attribute("Pin").Value),
+					Type = ioElement.Attribute("Type").Value,
 				});
 			}
 			return ios;
