@@ -197,12 +197,12 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
         {
             // SingleOrDefault throws if two lines in one block start with the attribute name, and
             // the prefix match also counts longer names that begin with it.
-            string codeAttribute = commandBlock.SingleOrDefault(l => l.Trim().StartsWith(attributeName));
+            string attributeLine = commandBlock.SingleOrDefault(l => l.Trim().StartsWith(attributeName));
 
-            if (codeAttribute != null)
+            if (attributeLine != null)
             {
                 // Everything after the first colon is taken, quotes removed.
-                return codeAttribute.Split(new[] { ':' }, 2)[1].Trim().Replace("\"", "");
+                return attributeLine.Split(new[] { ':' }, 2)[1].Trim().Replace("\"", "");
             }
 
             return null;
