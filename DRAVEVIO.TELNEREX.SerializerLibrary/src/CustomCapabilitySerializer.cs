@@ -97,15 +97,15 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
 
             XDocument readDoc = XDocument.Load(capabilityStream);
 
-            CapabilityDescription device = new CapabilityDescription();
+            CapabilityDescription capability = new CapabilityDescription();
 
-            ReadAndParseParameters(readDoc.Root, device.Parameters);
+            ReadAndParseParameters(readDoc.Root, capability.Parameters);
             foreach (ParameterGroup parameterGroup in ReadParameterGroups(readDoc.Root))
             {
-                device.Parameters.AddSubGroup(parameterGroup);
+                capability.Parameters.AddSubGroup(parameterGroup);
             }
 
-            return device;
+            return capability;
         }
 
         private List<ParameterGroup> ReadParameterGroups(XElement parentElement)
