@@ -48,7 +48,7 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
             List<string> lines = new List<string>();
             // The identifier picks which lines are read, so the same stream yields different
             // values depending on the requested value type.
-            string serializerIdentifier = serializationParameter.GetRdbValueTypeIdentifier();
+            string valueTypeIdentifier = serializationParameter.GetRdbValueTypeIdentifier();
             string line;
             while ((line = reader.ReadLine()) != null)
             {
@@ -65,9 +65,9 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
                 {
                     moduleName = lineItem.Trim(new[]{'[', ']'});
                 }
-                else if (lineItem.StartsWith(serializerIdentifier))
+                else if (lineItem.StartsWith(valueTypeIdentifier))
                 {
-                    string valSetWithoutIdentifier = lineItem.Substring(serializerIdentifier.Length);
+                    string valSetWithoutIdentifier = lineItem.Substring(valueTypeIdentifier.Length);
                     // With module prefixes, a line "X = 5" under "[Module2]" looks up the
                     // identifier "Module2_X"; the module name is the header line with brackets
                     // trimmed.
@@ -130,8 +130,8 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
             // exist only as new values are never compared.
             foreach (ConfigurationParameter presentParameter in presentValues)
             {
-                ConfigurationParameter newPropertyValue = newValues.SingleOrDefault(x => x.ParameterDescription.Identifier == presentParameter.ParameterDescription.Identifier);
-                if (newPropertyValue == null)
+                ConfigurationParameter newParameter = newValues.SingleOrDefault(x => x.ParameterDescription.Identifier == presentParameter.ParameterDescription.Identifier);
+                if (newParameter == null)
                 {
                     // A present value with no matching new value is an error rather than a
                     // difference.
@@ -143,12 +143,12 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
                 {
                     // A numeric present value against a non-numeric new value always counts as a
                     // change.
-                    if (!newPropertyValue.Value.IsNumeric())
+                    if (!newParameter.Value.IsNumeric())
                     {
                         return true;
                     }
                     var presentValue = TELNEREXTypeConverter.ParseDecimal(presentParameter.Value);
-                    var newValue = TELNEREXTypeConverter.ParseDecimal(newPropertyValue.Value);
+                    var newValue = TELNEREXTypeConverter.ParseDecimal(newParameter.Value);
                     if (presentValue != newValue)
                     {
                         return true;
@@ -157,7 +157,7 @@ namespace DRAVEVIO.TELNEREX.SerializerLibrary
                 else
                 {
                     // Non-numeric values are compared ordinally and case-sensitively.
-                    if (presentParameter.Value != newPropertyValue.Value)
+                    if (presentParameter.Value != newParameter.Value)
                     {
                         return true;
                     }
