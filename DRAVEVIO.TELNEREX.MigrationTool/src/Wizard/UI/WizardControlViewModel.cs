@@ -203,9 +203,8 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.UI
         public IEnumerable<String> GetDocuments(String subFolder)
         {
             var extensions = new[] { ".pdf", ".xls" };
-            var f = Path.Combine(_wizardController.WizardContext.ApplicationPath.DocumentationDir, subFolder);
-            var files = Directory.GetFiles(f, "*.*").Where(file => extensions.Contains(new FileInfo(file).Extension.ToLower())).ToArray();
-            return files;
+            var folder = Path.Combine(_wizardController.WizardContext.ApplicationPath.DocumentationDir, subFolder);
+            return Directory.GetFiles(folder, "*.*").Where(file => extensions.Contains(new FileInfo(file).Extension.ToLower())).ToArray();
         }
 
         /// <summary>
@@ -214,14 +213,11 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.UI
         /// </summary>
         private IEnumerable<string> GetDocumentLanguageFolders()
         {
-            var subfolders =
-                Directory
+            return Directory
                 .GetDirectories(_wizardController.WizardContext.ApplicationPath.DocumentationDir)
                 .Where(x => Directory.EnumerateFiles(x).Any())
                 .Select(Path.GetFileName)
                 .Where(x => x.Length == 2);
-
-            return subfolders;
         }
 		
         /// <summary>
@@ -233,15 +229,15 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.UI
             get
             {
                 var documentationMenuItems = new List<DocumentationContextMenuItem>();
-                foreach (var f in GetDocumentLanguageFolders())
+                foreach (var languageFolder in GetDocumentLanguageFolders())
                 {
-                    var mi = new DocumentationContextMenuItem(f);
-                    foreach (var p in GetDocuments(f))
+                    var languageMenuItem = new DocumentationContextMenuItem(languageFolder);
+                    foreach (var documentPath in GetDocuments(languageFolder))
                     {
-                        mi.Children.Add(new DocumentationContextMenuItem(p));
+                        languageMenuItem.Children.Add(new DocumentationContextMenuItem(documentPath));
                     }
 
-                    documentationMenuItems.Add(mi);
+                    documentationMenuItems.Add(languageMenuItem);
                 }
 
                 return documentationMenuItems;
@@ -328,13 +324,13 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.UI
         #endregion
 
         #region Close command
-        private RelayCommand _CloseCommand;
+        private RelayCommand _closeCommand;
 
         public RelayCommand CloseCommand
         {
             get
             {
-                return this._CloseCommand ?? (this._CloseCommand = new RelayCommand(this.ExecuteCloseCommand, this.CanExecuteCloseCommand));
+                return this._closeCommand ?? (this._closeCommand = new RelayCommand(this.ExecuteCloseCommand, this.CanExecuteCloseCommand));
             }
         }
 
