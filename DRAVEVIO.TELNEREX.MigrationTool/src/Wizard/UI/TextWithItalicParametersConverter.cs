@@ -48,17 +48,17 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.UI
             // braces. So "{1} to {0}" shows values[1] and then values[2].
             foreach (string part in staticPartAndParams)
             {
-                Inline toWrap;
+                Inline inline;
                 if (Regex.IsMatch(part, REGEX_SPLIT_BRACES))
                 {
                     // A value that is not a string makes this cast throw.
-                    toWrap = new Italic(new Run((string)values[i]));
+                    inline = new Italic(new Run((string)values[i]));
                     i++;
                 }
                 else
-                    toWrap = new Run(part);
+                    inline = new Run(part);
 
-                result.Inlines.Add(toWrap);
+                result.Inlines.Add(inline);
             }
             return result;
         }
