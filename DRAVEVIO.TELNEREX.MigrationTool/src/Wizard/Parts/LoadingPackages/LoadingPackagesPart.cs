@@ -212,7 +212,7 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.LoadingPackages
                 migrationPackageManager,
                 Logger);
 
-            var registry = _mappingPackageRegistry.GetMappingPackages(updateProgressCallback);
+            var packages = _mappingPackageRegistry.GetMappingPackages(updateProgressCallback);
 
             // When cancelled, no packages are stored; the waiting stop handler is released as the
             // loader ends.
@@ -223,10 +223,10 @@ namespace DRAVEVIO.TELNEREX.MigrationTool.Wizard.Parts.LoadingPackages
 
             // An empty registry is treated as a fatal error, which the catch block reports as no
             // packages installed.
-            if (!registry.Any())
+            if (!packages.Any())
                 throw new PackageNotInstalledException(Resources.message_errorNoPackagesInstalledOrToInstall);
             
-            WizardContext.ExistingMigrationPackages = registry;
+            WizardContext.ExistingMigrationPackages = packages;
         }
 
 
