@@ -45,14 +45,14 @@ namespace DRAVEVIO.TELNEREX.Commons
             }
         }
 
-        public T GetPlugin(string FullName)
+        public T GetPlugin(string fullName)
         {
             // Returns default when no plugin matches; SingleOrDefault throws when two loaded
             // plugins share a type name.
-            return Plugins.SingleOrDefault(t => t.GetType().FullName == FullName);
+            return Plugins.SingleOrDefault(t => t.GetType().FullName == fullName);
         }
 
-        protected virtual void LoadPlugins2()
+        protected virtual void LoadPluginsFromDirectoryCatalog()
         {
             logger.Log(LogLevel.Debug, "Loading plugins of type " + typeof(T).Name);
             var pluginCatalog = new DirectoryCatalog(_pluginPath);

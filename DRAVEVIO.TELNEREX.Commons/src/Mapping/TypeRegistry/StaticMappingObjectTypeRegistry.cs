@@ -24,11 +24,11 @@ namespace DRAVEVIO.TELNEREX.Commons.Mapping.TypeRegistry
             return _mappingObjectTypes;
         }
 
-        public IMappingObjectType GetMappingObjectType(string FullName)
+        public IMappingObjectType GetMappingObjectType(string fullName)
         {
             // SingleOrDefault throws if two registered types share a full name, and returns null
             // when the name is unknown.
-            return _mappingObjectTypes.SingleOrDefault(t => t.GetType().FullName == FullName);
+            return _mappingObjectTypes.SingleOrDefault(t => t.GetType().FullName == fullName);
         }
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Mapping.TypeRegistry
         /// </summary>
         public IParameterizedMappingObjectType GetParametrizedMappingObjectType(string fullTypeName, params ITypeParameter[] parameters)
         {
-            var complexTypes = _mappingObjectTypes.Where(p => p is IParameterizedMappingObjectType);
+            var parameterizedTypes = _mappingObjectTypes.Where(p => p is IParameterizedMappingObjectType);
 
             var parameterTypes = parameters.Select(p => p.GetType()).ToArray();
 
@@ -46,10 +46,10 @@ namespace DRAVEVIO.TELNEREX.Commons.Mapping.TypeRegistry
             // wins.
             if (!string.IsNullOrEmpty(fullTypeName))
                 existingType =
-                    complexTypes.FirstOrDefault(
+                    parameterizedTypes.FirstOrDefault(
                         p => p.GetType().FullName == fullTypeName && p.GetType().GetConstructor(parameterTypes) != null);
             else
-                existingType = complexTypes.FirstOrDefault(p => p.GetType().GetConstructor(parameterTypes) != null);
+                existingType = parameterizedTypes.FirstOrDefault(p => p.GetType().GetConstructor(parameterTypes) != null);
 
             if (existingType != null)
                 return
