@@ -69,9 +69,9 @@ namespace DRAVEVIO.TELNEREX.Commons.DeviceRegistry
         public IEnumerable<Device> GetAll()
         {
             Logger.Log(LogLevel.Debug, "Getting all devices");
-            var devices =  GetDevicesFromPath(BasePath, DeviceType.Old);
-            var oldDevices = GetDevicesFromPath(BasePath,DeviceType.New);
-            return devices.Concat(oldDevices).ToList();
+            var oldDevices =  GetDevicesFromPath(BasePath, DeviceType.Old);
+            var newDevices = GetDevicesFromPath(BasePath,DeviceType.New);
+            return oldDevices.Concat(newDevices).ToList();
         }
 
         /// <summary>
@@ -363,16 +363,16 @@ namespace DRAVEVIO.TELNEREX.Commons.DeviceRegistry
         /// <exception cref="FormatException">When the device info file is in an invalid format.</exception>
         private void ReadDeviceInfo(Device device, string path)
         {
-            var devicePath = Path.Combine(path, DEVICE_INFO_FILENAME);
+            var infoFilePath = Path.Combine(path, DEVICE_INFO_FILENAME);
 
             Logger.Log(LogLevel.Debug, string.Format("Reading device information file from: {0}", path));
 
-            if (!File.Exists(devicePath))
+            if (!File.Exists(infoFilePath))
             {
                 throw new ArgumentException(string.Format(Resources.exception_nonExistingDeviceInfoXmlFormat, path));
             }
 
-            XDocument deviceXml = XDocument.Load(devicePath);
+            XDocument deviceXml = XDocument.Load(infoFilePath);
 
             // Missing required elements such as name, manufacturer, description, capability, or a
             // capability child surface as NullReferenceException. That exception is rewrapped here
