@@ -172,7 +172,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Forms
             Logger.Log(LogLevel.Debug, string.Format("Copying a form from template {0}", template.Name));
 
 
-            var CopyForm = new Form()
+            var formCopy = new Form()
             { 
                 Name = template.Name,
                 Description = template.Description,
@@ -180,10 +180,10 @@ namespace DRAVEVIO.TELNEREX.Commons.Forms
                 DataFlow = (IMapping)((IMappingObject)template.DataFlow).Copy(null, null)
             };
 
-            var formPath = GetFormDirPath(CopyForm);
+            var formPath = GetFormDirPath(formCopy);
 
             Directory.CreateDirectory(formPath);
-            CopyForm.BaseUri = new Uri(formPath);
+            formCopy.BaseUri = new Uri(formPath);
 
             // Copying the template directory brings its images and scripts along; the following
             // Update then rewrites form.xml and form.html and deletes files the HTML no longer
@@ -193,11 +193,11 @@ namespace DRAVEVIO.TELNEREX.Commons.Forms
             
             
             // Update form
-            Update(CopyForm);
+            Update(formCopy);
             
             Logger.Log(LogLevel.Debug, string.Format("Form copied from template {0}.", template.Name));
 
-            return CopyForm;
+            return formCopy;
         }
 
         /// <summary>
@@ -275,9 +275,9 @@ namespace DRAVEVIO.TELNEREX.Commons.Forms
         {
             if (!Directory.Exists(path))
             {
-                var ex = String.Format(Resources.exception_invalidFormDirectoryFormat, path);
-                logger.Log(LogLevel.Error, ex);
-                throw new ArgumentException(ex);
+                var message = String.Format(Resources.exception_invalidFormDirectoryFormat, path);
+                logger.Log(LogLevel.Error, message);
+                throw new ArgumentException(message);
             }
 
             // Every subdirectory is treated as a form; a stray folder without form.xml makes the
@@ -297,9 +297,9 @@ namespace DRAVEVIO.TELNEREX.Commons.Forms
             var infoFile = Path.Combine(formDir, FORM_INFO_FILE);
             if (!File.Exists(infoFile))
             {
-                var ex = String.Format(Resources.exception_formInfoFileNotFoundFormat, infoFile);
-                logger.Log(LogLevel.Error, ex);
-                throw new ArgumentException(ex);
+                var message = String.Format(Resources.exception_formInfoFileNotFoundFormat, infoFile);
+                logger.Log(LogLevel.Error, message);
+                throw new ArgumentException(message);
             }
 
             // XDocument.Load throws XmlException for malformed XML, which is raised outside the
@@ -489,8 +489,8 @@ namespace DRAVEVIO.TELNEREX.Commons.Forms
                 {
                     if (imageTags != null)
                     {
-                        var imageFiles2 = imageTags.Select(x => x.GetAttributeValue("src", string.Empty)).ToList();
-                        var fileFound = imageFiles2.Any(x => x == Path.GetFileName(independentFile));
+                        var imageSources = imageTags.Select(x => x.GetAttributeValue("src", string.Empty)).ToList();
+                        var fileFound = imageSources.Any(x => x == Path.GetFileName(independentFile));
                         if (!fileFound)
                         {
                             File.Delete(independentFile);
