@@ -119,16 +119,16 @@ namespace DRAVEVIO.TELNEREX.Commons.Mapping
         /// </summary>
         public void DeserializeOutputValues(IMapping dataFlow, string jsonOutputs)
         {
-            var spans = JArray.Parse(jsonOutputs);
+            var outputValues = JArray.Parse(jsonOutputs);
 
-            foreach (JToken span in spans)
+            foreach (JToken outputValue in outputValues)
             {
-                Guid id = new Guid((String)span["id"]);
+                Guid id = new Guid((String)outputValue["id"]);
 
                 IMappingObject mappingObject = dataFlow.FindMappingObject(o => o.Id == id);
 
                 // The value is stored as a string, overwriting the existing State.
-                mappingObject.State = (string)span["value"];
+                mappingObject.State = (string)outputValue["value"];
             }
         }
 

@@ -168,9 +168,9 @@ namespace DRAVEVIO.TELNEREX.Commons.Mapping
             // Elements that are neither a Mapping nor recognised by the object serializer are
             // skipped here. This includes the Connections element, which is handled after all
             // objects are restored.
-            var mappingObjects = mappingElement.Elements();
+            var mappingSubElements = mappingElement.Elements();
 
-            foreach (var mappingSubElement in mappingObjects)
+            foreach (var mappingSubElement in mappingSubElements)
             {
                 if (mappingSubElement.Name == MAPPING_XML_NAME)
                 {
@@ -227,8 +227,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Mapping
             var sourceId = new Guid(connectionElement.Attribute("SourceConnectorId").Value);
             var destinationId = new Guid(connectionElement.Attribute("DestinationConnectorId").Value);
             // All connections are input connections -> source == input
-            IConnection connection = new SimpleConnection(connectorDictionary[sourceId], connectorDictionary[destinationId]);
-            return connection;
+            return new SimpleConnection(connectorDictionary[sourceId], connectorDictionary[destinationId]);
         }
 
         #endregion

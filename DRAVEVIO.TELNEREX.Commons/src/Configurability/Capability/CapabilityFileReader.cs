@@ -69,7 +69,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Configurability.Capability
                 throw new NotSupportedException(string.Format(Properties.Resources.exception_serializerUnsupportedFileExtensionFormat, fileInfo.Extension));
             }
 
-            using (var capabilitySteam = fileInfo.OpenRead())
+            using (var capabilityStream = fileInfo.OpenRead())
             {
 
                 var supportFileStreams = new List<System.IO.Stream>();
@@ -83,7 +83,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Configurability.Capability
                         supportFileStreams.Add(File.OpenRead(supportFile));
                     }
 
-                    return serializer.DeSerialize(capabilitySteam, supportFileStreams);
+                    return serializer.DeSerialize(capabilityStream, supportFileStreams);
                 }
                 finally
                 {

@@ -100,8 +100,8 @@ namespace DRAVEVIO.TELNEREX.Commons.Mapping.TypeResolving
 				? new List<ParameterDescription>()
 				: this.ReadDeviceParameterDescriptions(map.OldDevice.CapabilityDescription.Parameters);
 			var newParameters = this.ReadDeviceParameterDescriptions(map.NewDevice.CapabilityDescription.Parameters);
-			var file = oldParameters.Concat(newParameters);
-			foreach (var description in file)
+			var allParameters = oldParameters.Concat(newParameters);
+			foreach (var description in allParameters)
 			{
 				this.AddTypeParameter(description);
 			}
