@@ -135,10 +135,9 @@ namespace DRAVEVIO.TELNEREX.Commons.Evaluation
         {
             // Objects are taken in flattened order, choosing the first that has all inputs set and
             // has not been evaluated yet. An object with no inputs is ready at once.
-            var next = MappingObjects.FirstOrDefault(m =>
+            return MappingObjects.FirstOrDefault(m =>
                 m.Inputs.All(i => i.Value != null)
                 && !EvaluatedObjects.Contains(m));
-            return next;
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Mapping
         private const string ELEMENT_AUTHOR = "Author";
         private const string ELEMENT_MIGRATIONTOOLMINREQVERSION = "MigrationToolMinReqVersion";        
         private const string ELEMENT_TIMESTAMP = "Timestamp";
-        private const string ELEMENT_ORDERCODETARGETPATTER = "OrderCodeTargetPattern";
+        private const string ELEMENT_ORDERCODETARGETPATTERN = "OrderCodeTargetPattern";
 
         private const string TEST_FILE = "tests.xml";
 
@@ -143,7 +143,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Mapping
             // regional settings; nothing in this class reads it back.
             rootElement.Add(new XAttribute(ELEMENT_TIMESTAMP, DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture)));
             rootElement.Add(new XAttribute(ELEMENT_MIGRATIONTOOLMINREQVERSION, configurationMapping.MigrationToolMinVersion));
-            rootElement.Add(new XAttribute(ELEMENT_ORDERCODETARGETPATTER, configurationMapping.OrderCodeTargetPattern));
+            rootElement.Add(new XAttribute(ELEMENT_ORDERCODETARGETPATTERN, configurationMapping.OrderCodeTargetPattern));
         }
 
 
@@ -154,7 +154,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Mapping
             configurationMapping.CurrentPackageVersion = ReadElementAttribute(rootElement, ELEMENT_CURRENTMAPPINGPACKAGEVERSION);
             configurationMapping.Author = ReadElementAttribute(rootElement, ELEMENT_AUTHOR);
             configurationMapping.MigrationToolMinVersion = ReadElementAttribute(rootElement, ELEMENT_MIGRATIONTOOLMINREQVERSION);
-            configurationMapping.OrderCodeTargetPattern = ReadElementAttribute(rootElement, ELEMENT_ORDERCODETARGETPATTER);
+            configurationMapping.OrderCodeTargetPattern = ReadElementAttribute(rootElement, ELEMENT_ORDERCODETARGETPATTERN);
         }
 
         private static string ReadElementAttribute(XElement element, string attributeName)
@@ -179,16 +179,13 @@ namespace DRAVEVIO.TELNEREX.Commons.Mapping
                 {
                     // Only mapping objects whose type is a form type can keep a form; any other
                     // mapping object never counts as a use.
-                    var ft = mappingObject.MappingObjectType as IFormMappingObjectType;
-                    return ft != null && ft.Form.Id == form.Id;
+                    var formType = mappingObject.MappingObjectType as IFormMappingObjectType;
+                    return formType != null && formType.Form.Id == form.Id;
                 };
 
             foreach (var form in forms)
             {
-                Form form1 = form;
-                // The loop variable is copied into a local so the lambda captures this form and
-                // not a shared iteration variable.
-                var mappingObject = configurationMapping.Mapping.FindMappingObject(m => selector(form1, m));
+                var mappingObject = configurationMapping.Mapping.FindMappingObject(m => selector(form, m));
                 if (mappingObject == null)
                 {
                     formRegistry.Remove(form);
