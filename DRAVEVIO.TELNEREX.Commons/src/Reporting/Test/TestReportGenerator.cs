@@ -372,19 +372,19 @@ namespace DRAVEVIO.TELNEREX.Commons.Reporting.Test
             var lastTargetInput = targetInputs.LastOrDefault();
             foreach (var targetInput in targetInputs)
             {
-                var element = new XElement("th", "Expected");
-                var element2 = new XElement("th", "Result");
+                var expectedHeader = new XElement("th", "Expected");
+                var resultHeader = new XElement("th", "Result");
 
-                element.SetAttributeValue("class", CLASS_RIGHT_BORDER_LIGHT);
-                element2.SetAttributeValue("class", CLASS_RIGHT_BORDER_LIGHT);
+                expectedHeader.SetAttributeValue("class", CLASS_RIGHT_BORDER_LIGHT);
+                resultHeader.SetAttributeValue("class", CLASS_RIGHT_BORDER_LIGHT);
 
                 if (targetInput == lastTargetInput)
                 {
-                    element2.SetAttributeValue("class", CLASS_RIGHT_BORDER_BOLD);
+                    resultHeader.SetAttributeValue("class", CLASS_RIGHT_BORDER_BOLD);
                 }
 
-                testInputElements.Add(element);
-                testInputElements.Add(element2);
+                testInputElements.Add(expectedHeader);
+                testInputElements.Add(resultHeader);
             }
 
             return new XElement("tr", testInputElements.ToArray());
@@ -397,7 +397,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Reporting.Test
         {
             // Empty test suite table
             var rootElement = new XElement("table");
-            rootElement.SetAttributeValue("class", "testSuiteTable");
+            rootElement.SetAttributeValue("class", CLASS_TESTSUITE_TABLE);
 
             // Header
             var scenarioIDHeader = new XElement("th", "Test ID");
