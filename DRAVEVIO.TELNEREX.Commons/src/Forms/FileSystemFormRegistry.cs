@@ -177,7 +177,7 @@ namespace DRAVEVIO.TELNEREX.Commons.Forms
                 Name = template.Name,
                 Description = template.Description,
                 Html = template.Html,
-                DataFlow = (IMapping)((IMappingObject)template.DataFlow).Copy(null, null)
+                DataFlow = (IMapping)template.DataFlow.Copy(null, null)
             };
 
             var formPath = GetFormDirPath(formCopy);
